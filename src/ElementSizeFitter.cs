@@ -1,0 +1,49 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ElementSizeFitter : MonoBehaviour {
+    [SerializeField]
+    private bool _useVertical;
+    [SerializeField]
+    private bool _useHorizontal;
+    [SerializeField]
+    private float _horInset;
+    [SerializeField]
+    private float _vertInset;
+    [SerializeField]
+    private float _verDivideBy = 2f;
+    [SerializeField]
+    private float _horDivideBy = 2f;
+ 
+    [Serializable]
+    public class ElementSize {
+        public float _sizeX;
+        public float _sizeY;
+    }
+
+    public ElementSizeFitter.ElementSize GetNewElementSize() {
+        ElementSizeFitter.ElementSize elementSize = new ElementSizeFitter.ElementSize();
+        elementSize._sizeX = 0f;
+        elementSize._sizeY = 0f;
+        RectTransform component = base.GetComponent<RectTransform>();
+        component.sizeDelta = new Vector2(0f, 0f);
+        if (this._useVertical) {
+            elementSize._sizeY = component.rect.size.y / this._verDivideBy - this._vertInset;
+        }
+        if (this._useHorizontal) {
+            elementSize._sizeX = component.rect.size.x / this._horDivideBy - this._horInset;
+        }
+        return elementSize;
+    }
+
+    public void Refresh() {
+        LayoutElement[] componentsInChildren = base.GetComponentsInChildren<LayoutElement>();
+        LayoutElement[] array = componentsInChildren;
+        for (int i = 0; i < array.Length; i++) {
+            LayoutElement layoutElement = array[i];
+            layoutElement.minWidth = this.GetNewElementSize()._sizeX;
+            layoutElement.minHeight = this.GetNewElementSize()._sizeY;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Common.Model;
+
+/// <summary>
+/// Header text plus ranked top players for the hall of fame display.
+/// </summary>
+public class HallOfFameMdl
+{
+    public HallOfFameMdl()
+    {
+    }
+
+    public string HeaderTxt { get; set;}
+    public List<TopPlayerMdl> TopPlayers { get; set;}
+}

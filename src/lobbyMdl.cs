@@ -1,0 +1,10 @@
+using Common.Model;
+
+/// <summary>
+/// Lobby totals shown on the main screen.
+/// </summary>
+public class lobbyMdl
+{
+	public int GamesCount;
+	public int PlayersCount;
+}
