@@ -100,7 +100,7 @@ public class ForgotPassword : GameMonoBehaviour
             responseUnsuccessContainer.SetActive(true);
             // Inputs stay disabled until onResponse runs; if no response arrives they stay locked.
             enableObjects(false);
-            _svcMgr.ForgotPassword(email, pwd);
+            _serviceManager.ForgotPassword(email, pwd);
         }
         else
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common.Model;
 
 /// <summary>
 /// Result of one finished round, filled from the winner message and the win summary message.

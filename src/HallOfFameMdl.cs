@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Model;
 
 /// <summary>
 /// Header text plus ranked top players for the hall of fame display.

@@ -154,7 +154,7 @@ public class IAPManager : Singleton<IAPManager>
         string key = SaveToPreferences(_32Receipt);
 
         //Service to validate purchase
-        _svcMgr.ValidatePurchase(_32Receipt, key);
+        Singleton<ServiceManager>.Instance.ValidatePurchase(_32Receipt, key);
     }
 
     public static IAPListHolder GetPendingPurchases()
@@ -355,7 +355,7 @@ public class IAPManager : Singleton<IAPManager>
 
     public void GetAllProducts()
     {
-        _svcMgr.GETAllProducts();
+        Singleton<ServiceManager>.Instance.GETAllProducts();
     }
     private string CurrentPlatform()
     {

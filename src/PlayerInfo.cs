@@ -1,4 +1,3 @@
-using com.shephertz.app42.gaming.multiplayer.client.events;
 
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using TKLibs;
 
 /// <summary>
 /// Seat widget for one player at the table: name, balance, picture or avatar, cards left, turn

@@ -1,4 +1,3 @@
-using ClientCommon;
 
 /// <summary>
 /// Per-player chip amount at a table, on top of the fields inherited from BasicGameMdl.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using TKLibs;
 
 /// <summary>
 /// Tutorial panel with a hint section that swaps places with the tutorial text.

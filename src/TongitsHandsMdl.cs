@@ -2,7 +2,6 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Common.Model;
 
 /// <summary>
 /// The collection of hands for one player or table, with filtered views by mask.

@@ -1,4 +1,3 @@
-using Common.Model;
 
 /// <summary>
 /// One leaderboard row. value is display text, not a number.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common.Model;
 
 /// <summary>
 /// Leaderboard split into three level brackets under one header.

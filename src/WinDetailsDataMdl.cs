@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Common.Model;
 
 /// <summary>
 /// Per-player points breakdown, parsed from "mask|name|points|tongitsPoints".

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Common.Model;
 
 /// <summary>
 /// One player's summary line: the rules applied to that player and their total amount.

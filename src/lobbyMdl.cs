@@ -1,4 +1,3 @@
-using Common.Model;
 
 /// <summary>
 /// Lobby totals shown on the main screen.

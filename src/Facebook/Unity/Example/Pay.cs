@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using UnityEngine;
 
 namespace Facebook.Unity.Example

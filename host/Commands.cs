@@ -1,0 +1,120 @@
+// The host's typed commands: click PATH, type PATH TEXT, toggle PATH, slide PATH VALUE,
+// wait SECONDS, show [PATH], quit. PATH is object names from a root, joined by '/'.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class Commands
+    {
+        readonly TextWriter output;
+
+        public Commands(TextWriter output) { this.output = output; }
+
+        public static GameObject Find(string path)
+        {
+            string[] names = path.Trim('/').Split(new[] { '/' }, 2);
+            foreach (GameObject root in EngineLoop.Roots)
+            {
+                if (root.name != names[0]) continue;
+                if (names.Length == 1) return root;
+                Transform t = root.transform.Find(names[1]);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        /// <summary>Runs one command; false on quit. wait is how long to hold the next command.</summary>
+        public bool Run(string line, out float wait)
+        {
+            wait = 0;
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            string verb = words[0];
+            string rest = words.Length > 1 ? words[1] : string.Empty;
+            try
+            {
+                switch (verb)
+                {
+                    case "": break;
+                    case "quit": return false;
+                    case "wait": wait = float.Parse(rest, CultureInfo.InvariantCulture); break;
+                    case "show": output.Write(Show(rest)); break;
+                    case "click": Click(rest); break;
+                    case "toggle": Get<Toggle>(rest).isOn = !Get<Toggle>(rest).isOn; break;
+                    case "type":
+                    case "slide":
+                        int space = rest.LastIndexOf(' ');
+                        string path = verb == "type" ? rest.Split(' ')[0] : rest.Substring(0, space);
+                        string value = verb == "type" ? rest.Substring(path.Length).TrimStart(' ') : rest.Substring(space + 1);
+                        if (verb == "type") Get<InputField>(path).text = value;
+                        else Get<Slider>(path).value = float.Parse(value, CultureInfo.InvariantCulture);
+                        break;
+                    default: output.WriteLine("unknown command: " + verb); break;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("refused: " + e.Message);
+            }
+            output.Flush();
+            return true;
+        }
+
+        static T Get<T>(string path) where T : Component
+        {
+            GameObject go = Find(path);
+            if (go == null) throw new ArgumentException("no object " + path);
+            if (!go.activeInHierarchy) throw new ArgumentException(path + " is not active");
+            T c = go.GetComponent<T>();
+            if (c == null) throw new ArgumentException(path + " has no " + typeof(T).Name);
+            return c;
+        }
+
+        static void Click(string path)
+        {
+            Button button = Get<Button>(path);
+            if (!button.interactable || !button.enabled) throw new ArgumentException(path + " is not interactable");
+            button.onClick.Invoke();
+        }
+
+        /// <summary>The active objects under PATH (or every root) with their texts, inputs, toggles, sliders and buttons.</summary>
+        public static string Show(string path)
+        {
+            StringBuilder sb = new StringBuilder();
+            if (path.Trim() == string.Empty)
+            {
+                foreach (GameObject root in EngineLoop.Roots) Describe(root, 0, sb);
+            }
+            else
+            {
+                GameObject go = Find(path);
+                if (go == null || !go.activeInHierarchy) sb.AppendLine("nothing active at " + path);
+                else Describe(go, 0, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void Describe(GameObject go, int depth, StringBuilder sb)
+        {
+            if (!go.activeInHierarchy) return;
+            sb.Append(new string(' ', depth * 2)).Append(go.name);
+            Text text = go.GetComponent<Text>();
+            if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');
+            InputField input = go.GetComponent<InputField>();
+            if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+            Toggle toggle = go.GetComponent<Toggle>();
+            if (toggle != null) sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " [slider {0} ({1}..{2})]", slider.value, slider.minValue, slider.maxValue));
+            Button button = go.GetComponent<Button>();
+            if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button disabled]");
+            sb.AppendLine();
+            foreach (Transform child in go.transform.Cast<Transform>()) Describe(child.gameObject, depth + 1, sb);
+        }
+    }
+}
