@@ -111,6 +111,8 @@ namespace Host
             if (toggle != null) sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
             Slider slider = go.GetComponent<Slider>();
             if (slider != null) sb.Append(string.Format(CultureInfo.InvariantCulture, " [slider {0} ({1}..{2})]", slider.value, slider.minValue, slider.maxValue));
+            Canvas canvas = go.GetComponent<Canvas>();
+            if (canvas != null) sb.Append(" [canvas " + canvas.sortingOrder + "]");
             Button button = go.GetComponent<Button>();
             if (button != null) sb.Append(button.interactable && button.enabled ? " [button]" : " [button disabled]");
             sb.AppendLine();

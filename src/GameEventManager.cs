@@ -225,7 +225,11 @@ public class GameEventManager : Singleton<GameEventManager>
 				ReconnectWithToken();
 				break;
 			case ConstantUtils.CMD_LOGIN: //login
+				oResponse.applyAccount(Singleton<AccountProfile>.Instance);
 				if(onLoginResponseEvent != null) onLoginResponseEvent(oResponse);
+				break;
+			case (int)ServerCommands.GS_REQ_BALANCE: //balance
+				oResponse.applyAccount(Singleton<AccountProfile>.Instance);
 				break;
             case ConstantUtils.CMD_SIGNUP: //signup
                 if(onSignupResponseEvent != null) onSignupResponseEvent(oResponse);

@@ -13,6 +13,8 @@ namespace GameServer
     public class Server
     {
         TcpListener listener;
+        Web web;
+        public readonly Accounts Accounts = new Accounts();
         readonly List<Client> clients = new List<Client>();
         int nextSession;
         public int TcpPort { get; private set; }
@@ -24,14 +26,25 @@ namespace GameServer
             listener = new TcpListener(IPAddress.Loopback, tcpPort);
             listener.Start();
             TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            if (httpPort == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
             HttpPort = httpPort;
+            web = new Web(Accounts);
+            web.Start(httpPort);
             Thread accept = new Thread(AcceptLoop) { IsBackground = true };
             accept.Start();
         }
 
-        public void Stop()
+        /// <summary>Stops the game server; the web service too unless only the TCP side should go.</summary>
+        public void Stop(bool tcpOnly = false)
         {
             listener.Stop();
+            if (!tcpOnly) web.Stop();
             lock (clients)
             {
                 foreach (Client c in clients) c.Close();
@@ -99,7 +112,37 @@ namespace GameServer
                     break;
                 case 3:
                     break;
+                case ConstantUtils.CMD_LOGIN:
+                    Account account = Accounts.ByToken(Get(cmd, "ostoken"));
+                    if (account == null)
+                    {
+                        client.Send("cmd=" + command + ";rst=" + ConstantUtils.CMDRST_LOGIN_ACCOUNT_NONEXIST_OR_INVALID_POSSWORD + ";csid=" + client.Session);
+                        break;
+                    }
+                    client.Account = account;
+                    Accounts.CreditDailyBonus(account);
+                    client.Send("cmd=" + command + ";rst=" + ConstantUtils.CMDRST_OK + ";csid=" + client.Session + ";" + Accounts.AccountPart(account, true));
+                    break;
+                case CMD_LOGOUT:
+                    client.Account = null;
+                    break;
+                case (int)ServerCommands.GS_REQ_BALANCE:
+                    if (client.Account != null) SendBalance(client);
+                    break;
             }
+        }
+
+        public const int CMD_LOGOUT = 15;
+
+        static string Get(Dictionary<string, string> cmd, string key)
+        {
+            string v;
+            return cmd.TryGetValue(key, out v) ? v : string.Empty;
+        }
+
+        void SendBalance(Client client)
+        {
+            client.Send("cmd=" + (int)ServerCommands.GS_REQ_BALANCE + ";rst=" + ConstantUtils.CMDRST_OK + ";csid=" + client.Session + ";" + Accounts.AccountPart(client.Account, false));
         }
 
         /// <summary>An operator line from standard input.</summary>
@@ -114,6 +157,7 @@ namespace GameServer
         readonly StreamWriter writer;
         public readonly StreamReader Reader;
         public readonly string Session;
+        public Account Account;
 
         public Client(TcpClient tcp, string session)
         {

@@ -25,9 +25,33 @@ namespace Game.Tests
         {
             File.Delete(prefs);
             Server.Start(0, 0);
-            Host.Program.Configure(new[] { "--server", "127.0.0.1:" + Server.TcpPort, "--web", "http://127.0.0.1:" + Server.HttpPort + "/", "--prefs", prefs });
             Debug.onException += logged.Add;
+            Start();
+        }
+
+        /// <summary>Starts the host as its command would, on the same PlayerPrefs file.</summary>
+        public void Start()
+        {
+            Host.Program.Configure(new[] { "--server", "127.0.0.1:" + Server.TcpPort, "--web", "http://127.0.0.1:" + Server.HttpPort + "/", "--prefs", prefs });
             EngineLoop.LoadSceneNow(GameScenes.SCN_MAIN);
+        }
+
+        /// <summary>Quits the host and starts it again.</summary>
+        public void Restart()
+        {
+            EngineLoop.Reset();
+            Start();
+        }
+
+        /// <summary>Logs in through the form, with an account the service holds, and waits for the lobby.</summary>
+        public string Login(string user, string password = "secret")
+        {
+            if (Server.Accounts.ByName(user) == null) Server.Accounts.Add(user, user + "@example.com", password);
+            WaitFor("Main", "Connecting", shown: false);
+            Do("type Main/LoginForm/usernameInput " + user);
+            Do("type Main/LoginForm/passwordInput " + password);
+            Do("click Main/LoginForm/loginBtn");
+            return WaitFor("Lobby/Header", "usernameTxt \"" + user + "\"");
         }
 
         /// <summary>Runs frames until the screen under path shows text (or no longer shows it), or fails after a time.</summary>
@@ -40,7 +64,9 @@ namespace Game.Tests
                 Assert.True(DateTime.Now < end, (shown ? "never showed \"" : "still shows \"") + text + "\" under " + path + ":\n" + screen);
                 Frame();
             }
-            return screen;
+            // One frame more, so that what just appeared has started, as a user would see it.
+            Frame();
+            return Host.Commands.Show(path);
         }
 
         public void Frame()
