@@ -16,14 +16,19 @@ namespace Host
 
         public Commands(TextWriter output) { this.output = output; }
 
+        /// <summary>The object at PATH; a name may end in #N for the N-th (from 0) of that name.</summary>
         public static GameObject Find(string path)
         {
-            string[] names = path.Trim('/').Split(new[] { '/' }, 2);
-            foreach (GameObject root in EngineLoop.Roots)
+            string[] names = path.Trim('/').Split('/');
+            foreach (GameObject root in EngineLoop.Roots.Where(r => r.name == names[0]))
             {
-                if (root.name != names[0]) continue;
-                if (names.Length == 1) return root;
-                Transform t = root.transform.Find(names[1]);
+                Transform t = root.transform;
+                for (int i = 1; i < names.Length && t != null; i++)
+                {
+                    string[] nameIndex = names[i].Split('#');
+                    int index = nameIndex.Length > 1 ? int.Parse(nameIndex[1]) : 0;
+                    t = t.Cast<Transform>().Where(c => c.gameObject.name == nameIndex[0]).Skip(index).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             return null;
@@ -103,10 +108,17 @@ namespace Host
         {
             if (!go.activeInHierarchy) return;
             sb.Append(new string(' ', depth * 2)).Append(go.name);
+            Transform parent = go.transform.parent;
+            int same = parent == null ? 0 : parent.Cast<Transform>().TakeWhile(t => t != go.transform).Count(t => t.gameObject.name == go.name);
+            if (same > 0) sb.Append('#').Append(same);
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');
             InputField input = go.GetComponent<InputField>();
             if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.sprite != null) sb.Append(" [image ").Append(image.sprite.name).Append(']');
+            Card card = go.GetComponent<Card>();
+            if (card != null && card.selected) sb.Append(" [selected]");
             Toggle toggle = go.GetComponent<Toggle>();
             if (toggle != null) sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
             Slider slider = go.GetComponent<Slider>();

@@ -19,8 +19,8 @@ namespace Host
         /// <summary>
         /// "Class.field" (or "Class" for its own object, "Class.*" for every field) to a list of items:
         /// a component type, "path:Type+Type" a named child, "~" a prefab (an active template under
-        /// the scene's inactive Prefabs holder), "@field" the parent field, "#N" an array size,
-        /// "-" inactive at the start.
+        /// the scene's inactive Prefabs holder), "@field" the parent field ("@" the owner itself),
+        /// "." the owner's own object, "#N" an array size, "-" inactive at the start.
         /// </summary>
         static readonly Dictionary<string, string> Hints = new Dictionary<string, string>
         {
@@ -91,13 +91,23 @@ namespace Host
             { "DebugTableLogs.gridPanel", "@logsGridContainer" },
             { "DebugTableLogs.logRowPref", "~,DebugTableLogRow,Button" },
             { "GameCompanion.AvatarName", "Text" },
-            { "Tables.tablePref", "~,table" },
-            { "table", "GameInfo,JoinTable,Players,PotController,actions,strategyArea,loadChips,playerAnteBets,tablePlayersHandSets,hitter,playersVs,GameResultSummary,avatarCompanionHelp,chat,TableTutorial" },
+            { "Tables.tablePref", "~,GameInfo,JoinTable,Players,PotController,actions,strategyArea,loadChips,playerAnteBets,tablePlayersHandSets,hitter,playersVs,GameResultSummary,avatarCompanionHelp,chat,TableTutorial,table" },
+            { "JoinTable.*", "@JoinContainer" },
+            { "loadChips.*", "@loadChipsContainer" },
+            { "avatarCompanionHelp.*", "@avatarCompanionContainer" },
+            { "chat.*", "@ChatLog" },
+            { "chat.ChatTop", "@" },
+            { "chat.ChatTopText", "@ChatTop" },
+            { "chat.ChatRight", "@" },
+            { "chat.ChatRightText", "@ChatRight" },
+            { "chat.ChatLeft", "@" },
+            { "chat.ChatLeftText", "@ChatLeft" },
+            { "chat.ChatBtn", "@" },
             { "GameInfo._infoSprites", "#4" },
             { "GameInfo._dumpedCards", "#5" },
             { "GameInfo._lastDumpCard", "Button" },
             { "GameInfo._dumpedCardsContainer", "Button" },
-            { "Card", "CardBg:Image+Outline+Shadow,Button,LayoutElement" },
+            { "Card", "CardBg:Image+Outline+Shadow,LayoutElement" },
             { "Card._cardSprites", "#53" },
             { "Players.playerTop", "PlayerInfo,@playersContainer" },
             { "Players.playerLeft", "PlayerInfo,@playersContainer" },
@@ -107,7 +117,6 @@ namespace Host
             { "PotController.potJackpot", "pot" },
             { "PotController.potSide1", "pot" },
             { "PotController.potSide2", "pot" },
-            { "actions.myHand", "hand" },
             { "strategyArea._hand", "~,hand" },
             { "playerAnteBets.anteTop", "pot" },
             { "playerAnteBets.anteLeft", "pot" },
@@ -116,7 +125,28 @@ namespace Host
             { "tablePlayersHandSets.leftHandSetContainer", "handSets:playerHandSet" },
             { "tablePlayersHandSets.rightHandSetContainer", "handSets:playerHandSet" },
             { "playerHandSet.handPref", "~,hand" },
-            { "hand.handPanel", "HorizontalLayoutGroup" },
+            { "hand.handPanel", ".,HorizontalLayoutGroup,Button" },
+            { "actions.*", "@actionContainer" },
+            { "actions.myHand", "hand,@" },
+            { "actions.orderBtn", "@" },
+            { "actions.autoBtn", "@" },
+            { "actions.pointsContainer", "@" },
+            { "actions.pointsTxt", "@pointsContainer" },
+            { "actions.turnHintContainer", "@" },
+            { "actions.turnHintPlayerTxt", "@turnHintContainer" },
+            { "actions.turnHintActionTxt", "@turnHintContainer" },
+            { "actions.sendActionHintContainer", "@" },
+            { "actions.optoutBtn", "@anteActionSet" },
+            { "actions.anteBtn", "@anteActionSet" },
+            { "actions.pickDeckBtn", "@pickActionSet" },
+            { "actions.pickDumpBtn", "@pickActionSet" },
+            { "actions.drawBtn", "@pickActionSet" },
+            { "actions.dumpCardBtn", "@meldDumpActionSet" },
+            { "actions.meldBtn", "@meldDumpActionSet" },
+            { "actions.fightBtn", "@fightActionSet" },
+            { "actions.foldBtn", "@fightActionSet" },
+            { "actions.pickOptionCardDeckBtn", "@pickOptionsCardsContainer" },
+            { "actions.pickOptionCardDumpBtn", "@pickOptionsCardsContainer" },
             { "hand._card", "~,Card" },
             { "hand._cardSmall", "~,Card" },
             { "playersVs.playerVsContainer", "Animator" },
@@ -126,7 +156,7 @@ namespace Host
             { "GameResultSummary.*", "@GameRstContainer" },
             { "GameResultSummary.loseSummary1", "loseSummary" },
             { "GameResultSummary.loseSummary2", "loseSummary" },
-            { "GameResultSummary.ttlWinContainer", "ttlTxt:Text,jackpotTxt:Text" },
+            { "GameResultSummary.ttlWinContainer", "ttlTxt:Text,jackpotLbl:Text,jackpotTxt:Text" },
             { "GameResultSummary.pointsContainer", "pointsTxt:Text" },
             { "GameResultSummary.handPanel", "HorizontalLayoutGroup" },
             { "GameResultSummary._cardSmall", "~,Card" },
@@ -188,7 +218,7 @@ namespace Host
         {
             foreach (string item in items)
             {
-                if (item == "~" || item == "-" || item.StartsWith("@") || item.StartsWith("#")) continue;
+                if (item == "" || item == "." || item == "~" || item == "-" || item.StartsWith("@") || item.StartsWith("#")) continue;
                 if (item.Contains("/") || item.Contains(":") || TypeNamed(item) == null)
                 {
                     string[] parts = item.Split(':');
@@ -228,7 +258,7 @@ namespace Host
             if (!items.Any(i => i.StartsWith("@"))) items.AddRange(HintOf(owner + ".*").Where(i => i != "@" + f.Name));
             Transform parent = c.transform;
             string parentItem = items.FirstOrDefault(i => i.StartsWith("@"));
-            if (parentItem != null)
+            if (parentItem != null && parentItem != "@")
             {
                 FieldInfo pf = fields.First(x => x.Name == parentItem.Substring(1));
                 FillField(c, pf, fields);
@@ -243,17 +273,27 @@ namespace Host
                 if (size == null) return;
                 Array arr = Array.CreateInstance(type.GetElementType(), int.Parse(size.Substring(1)));
                 for (int i = 0; i < arr.Length; i++)
-                    arr.SetValue(type.GetElementType() == typeof(Sprite) ? new Sprite { name = f.Name + i } : (object)AddFilled(Node(f.Name + i, parent), type.GetElementType()), i);
+                    arr.SetValue(type.GetElementType() == typeof(Sprite) ? new Sprite { name = SpriteName(c, f, i) } : (object)AddFilled(Node(f.Name + i, parent), type.GetElementType()), i);
                 f.SetValue(c, arr);
                 return;
             }
             if (type == typeof(Sprite)) { f.SetValue(c, new Sprite { name = f.Name }); return; }
             if (!(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) || type.IsAbstract) return;
-            GameObject go = Node(f.Name, parent);
+            GameObject go = items.Contains(".") ? c.gameObject : Node(f.Name, parent);
             if (items.Contains("-")) go.SetActive(false);
             if (type == typeof(GameObject) || type == typeof(Transform) || type == typeof(RectTransform)) f.SetValue(c, type == typeof(GameObject) ? (object)go : go.transform);
             else f.SetValue(c, AddFilled(go, type));
             Apply(go, items.ToArray());
+        }
+
+        /// <summary>Blank sprites are named after their field and index; a card's after the card it shows.</summary>
+        static string SpriteName(Component c, FieldInfo f, int i)
+        {
+            if (!(c is Card)) return f.Name + i;
+            if (i == 36) return "__";
+            string ranks = i < 36 ? "23456789A" : "JKQT";
+            int n = i < 36 ? i : i - 37;
+            return "" + ranks[n / 4] + "CDHS"[n % 4];
         }
 
         /// <summary>A button whose click calls a method of a component or a GameObject, as wired in the editor.</summary>
@@ -389,6 +429,11 @@ namespace Host
             tables.LobbyCanvas = root.GetComponent<Canvas>();
             tables.TablesCanvas = tablesRoot.GetComponent<Canvas>();
             Fill(tables);
+            tables.tablePref.GetComponent<actions>().myHand.GetComponent<hand>().isPlayingHand = true;
+            tablePlayersHandSets sets = tables.tablePref.GetComponent<tablePlayersHandSets>();
+            sets.topHandSetContainer.transform.Find("handSets").GetComponent<playerHandSet>().position = 0;
+            sets.rightHandSetContainer.transform.Find("handSets").GetComponent<playerHandSet>().position = 1;
+            sets.leftHandSetContainer.transform.Find("handSets").GetComponent<playerHandSet>().position = 2;
 
             root.SetActive(true);
             tablesRoot.SetActive(true);

@@ -15,6 +15,12 @@ namespace GameServer
         TcpListener listener;
         Web web;
         public readonly Accounts Accounts = new Accounts();
+        public readonly Dealer Dealer;
+
+        public Server()
+        {
+            Dealer = new Dealer(SendBalance);
+        }
         readonly List<Client> clients = new List<Client>();
         int nextSession;
         public int TcpPort { get; private set; }
@@ -86,6 +92,7 @@ namespace GameServer
             catch (IOException)
             {
             }
+            Dealer.LeaveAll(client);
             lock (clients) clients.Remove(client);
         }
 
@@ -124,7 +131,30 @@ namespace GameServer
                     client.Send("cmd=" + command + ";rst=" + ConstantUtils.CMDRST_OK + ";csid=" + client.Session + ";" + Accounts.AccountPart(account, true));
                     break;
                 case CMD_LOGOUT:
+                    Dealer.LeaveAll(client);
                     client.Account = null;
+                    break;
+                case ConstantUtils.CMD_TABLE_LIST_CASINO:
+                case Dealer.CMD_TOURNY_LIST:
+                    Dealer.List(client, command);
+                    break;
+                case ConstantUtils.CMD_JOIN_TABLE:
+                    Dealer.Watch(client, Number(cmd, "tid"));
+                    break;
+                case Dealer.CMD_QUICKPLAY:
+                    Dealer.QuickPlay(client, Get(cmd, "qlvl"));
+                    break;
+                case (int)ServerCommands.RESP_CG_GAME:
+                    Dealer.Move(client, Number(cmd, "tid"), Number(cmd, "mid"), Number(cmd, "mpos"), Amount(cmd), Get(cmd, "mdtl"));
+                    break;
+                case Dealer.CMD_MORE_CHIPS:
+                    Dealer.MoreChips(client, Number(cmd, "tid"), Amount(cmd));
+                    break;
+                case Dealer.CMD_CHAT:
+                    Dealer.Chat(client, Number(cmd, "tid"), Get(cmd, "msg"));
+                    break;
+                case ConstantUtils.CMD_GET_CASINO_MEGAJACKPOT:
+                    client.Send("cmd=" + command + ";rst=" + ConstantUtils.CMDRST_OK + ";csid=" + client.Session + ";mjp=0|" + Math.Round(Dealer.Jackpot, 2));
                     break;
                 case (int)ServerCommands.GS_REQ_BALANCE:
                     if (client.Account != null) SendBalance(client);
@@ -133,6 +163,18 @@ namespace GameServer
         }
 
         public const int CMD_LOGOUT = 15;
+
+        static int Number(Dictionary<string, string> cmd, string key)
+        {
+            int n;
+            return int.TryParse(Get(cmd, key), out n) ? n : -1;
+        }
+
+        static double Amount(Dictionary<string, string> cmd)
+        {
+            double d;
+            return double.TryParse(Get(cmd, "mamt"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d) ? d : 0;
+        }
 
         static string Get(Dictionary<string, string> cmd, string key)
         {

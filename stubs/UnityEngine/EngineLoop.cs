@@ -39,6 +39,13 @@ namespace UnityEngine
             }
         }
 
+        static IEnumerable<GameObject> ChildrenFirst(GameObject go)
+        {
+            foreach (Transform child in go.transform.children.ToList())
+                foreach (GameObject d in ChildrenFirst(child.gameObject)) yield return d;
+            yield return go;
+        }
+
         internal static MethodInfo FindMethod(Type type, string name)
         {
             string key = type.FullName + ":" + name;
@@ -97,9 +104,9 @@ namespace UnityEngine
 
         internal static void ActivationChanged(GameObject go, bool active)
         {
-            List<GameObject> all = new List<GameObject> { go };
-            all.AddRange(Descendants(go));
-            foreach (GameObject o in all)
+            // Children wake before their parents, as the game's prefabs expect (a table's parts are
+            // ready when the table wakes).
+            foreach (GameObject o in ChildrenFirst(go).ToList())
             {
                 if (active != o.activeInHierarchy) continue;
                 foreach (Behaviour b in o.components.OfType<Behaviour>().ToList())
