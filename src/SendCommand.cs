@@ -1,10 +1,10 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
 /// A command for the game server. ToString is the line sent: "key=value" parts joined by ';', only
-/// the parts that were set, the chat message in Base64. The tutorial fields stay on the client.
+/// the parts that were set (a chat message comes Base64 encoded). The tutorial fields stay on the
+/// client.
 /// </summary>
 public class SendCommand
 {
@@ -46,10 +46,7 @@ public class SendCommand
 			parts.Add("mamt=" + moveAmt.ToString(CultureInfo.InvariantCulture));
 			addPart(parts, "mdtl", moveDetails);
 		}
-		if (!string.IsNullOrEmpty(message))
-		{
-			parts.Add("msg=" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(message)));
-		}
+		addPart(parts, "msg", message);
 		addPart(parts, "qlvl", quickplayLevel);
 		if (maskId != 0)
 		{

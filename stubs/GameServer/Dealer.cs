@@ -24,12 +24,14 @@ namespace GameServer
         readonly Action<Client> sendBalance;
         public double Jackpot = 250000;
         public double BotSeconds = 0.8, TurnSeconds = 40, ResultSeconds = 8;
+        /// <summary>The order of the next deal's cards when set (seat 0's twelve, seat 1's, seat 2's, then the deck), else shuffled.</summary>
+        public List<string> NextDeck;
 
-        public Dealer(Action<Client> sendBalance)
+        public Dealer(Action<Client> sendBalance, int tablesPerLevel)
         {
             this.sendBalance = sendBalance;
             foreach (string level in new[] { "low", "medium", "high" })
-                for (int i = 0; i < 2; i++) AddTable(level);
+                for (int i = 0; i < tablesPerLevel; i++) AddTable(level);
             new Thread(() => { while (true) { Thread.Sleep(100); Tick(); } }) { IsBackground = true }.Start();
         }
 
@@ -243,7 +245,8 @@ namespace GameServer
 
         void Deal(Table t)
         {
-            t.Deck = Rules.NewDeck(random);
+            t.Deck = NextDeck ?? Rules.NewDeck(random);
+            NextDeck = null;
             foreach (Seat s in t.Seats)
             {
                 s.Hand = t.Deck.Take(12).ToList();
@@ -252,7 +255,7 @@ namespace GameServer
             t.HandId++;
             t.Phase = Phase.Play;
             t.Picked = false;
-            SetTurn(t, t.HandId % 3);
+            SetTurn(t, (t.HandId - 1) % 3);
             t.LastMove = t.Turn + "|" + t.Seats[t.Turn].Name + "|ante-start|" + t.Ante;
             t.AnteOver = true;
             Broadcast(t);

@@ -17,9 +17,9 @@ namespace GameServer
         public readonly Accounts Accounts = new Accounts();
         public readonly Dealer Dealer;
 
-        public Server()
+        public Server(int tablesPerLevel = 2)
         {
-            Dealer = new Dealer(SendBalance);
+            Dealer = new Dealer(SendBalance, tablesPerLevel);
         }
         readonly List<Client> clients = new List<Client>();
         int nextSession;

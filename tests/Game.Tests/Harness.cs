@@ -2,6 +2,7 @@ extern alias server;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -16,13 +17,14 @@ namespace Game.Tests
     /// </summary>
     public class Harness : IDisposable
     {
-        public readonly server::GameServer.Server Server = new server::GameServer.Server();
+        public readonly server::GameServer.Server Server;
         readonly Host.Commands commands = new Host.Commands(TextWriter.Null);
         readonly List<Exception> logged = new List<Exception>();
         readonly string prefs = Path.GetTempFileName();
 
-        public Harness()
+        public Harness(int tablesPerLevel = 2)
         {
+            Server = new server::GameServer.Server(tablesPerLevel);
             File.Delete(prefs);
             Server.Start(0, 0);
             Debug.onException += logged.Add;
@@ -67,6 +69,41 @@ namespace Game.Tests
             // One frame more, so that what just appeared has started, as a user would see it.
             Frame();
             return Host.Commands.Show(path);
+        }
+
+        public const string TABLE = "Tables/tablesPanel/tablePref";
+
+        /// <summary>Opens the row-th table of the battle list as a watcher.</summary>
+        public string Watch(int row)
+        {
+            WaitFor("Lobby/Battles/gridPanel", "gameRowPref");
+            Do("click Lobby/Battles/gridPanel/gameRowPref" + (row > 0 ? "#" + row : string.Empty));
+            return WaitFor(TABLE, "JoinContainer");
+        }
+
+        /// <summary>Takes the free top seat with a buy-in of that many antes.</summary>
+        public void Sit(int antes)
+        {
+            Do("click " + TABLE + "/JoinContainer/JoinTop");
+            Do("slide " + TABLE + "/loadChipsContainer/handsSlider " + antes);
+            Do("click " + TABLE + "/loadChipsContainer/okBtn");
+            WaitFor(TABLE + "/playersContainer/playerTop", "playerNameTxt");
+        }
+
+        /// <summary>The path of the card with that id among the children of the object at path.</summary>
+        public static string CardPath(string path, string cardId)
+        {
+            List<Transform> cards = new List<Transform>();
+            foreach (Transform t in Host.Commands.Find(path).transform) cards.Add(t);
+            Transform card = cards.First(t => t.GetComponent<Card>() != null && t.gameObject.activeSelf && t.GetComponent<Card>().cardId == cardId);
+            int index = cards.Where(t => t.gameObject.name == card.gameObject.name).ToList().IndexOf(card);
+            return path + "/" + card.gameObject.name + (index > 0 ? "#" + index : string.Empty);
+        }
+
+        /// <summary>Selects those cards of the playing hand.</summary>
+        public void Select(params string[] cardIds)
+        {
+            foreach (string id in cardIds) Do("click " + CardPath(TABLE + "/myHand", id));
         }
 
         public void Frame()

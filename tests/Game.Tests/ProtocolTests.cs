@@ -30,7 +30,7 @@ namespace Game.Tests
         [Fact]
         public void CommandLineReachesTheServerPartByPart()
         {
-            SendCommand cmd = new SendCommand { commandProperty = 7, csidProperty = "s1", tableId = 12, tableGrid = 4, movePos = 1, moveId = 10, moveAmt = 2.5, message = "hi; there" };
+            SendCommand cmd = new SendCommand { commandProperty = 7, csidProperty = "s1", tableId = 12, tableGrid = 4, movePos = 1, moveId = 10, moveAmt = 2.5, message = "aGk7IHRoZXJl" };
             Dictionary<string, string> parts = server::GameServer.Server.Parse(cmd.ToString());
             Assert.Equal("7", parts["cmd"]);
             Assert.Equal("s1", parts["csid"]);
@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Equal("1", parts["mpos"]);
             Assert.Equal("10", parts["mid"]);
             Assert.Equal("2.5", parts["mamt"]);
-            Assert.Equal("hi; there", System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(parts["msg"])));
+            Assert.Equal("aGk7IHRoZXJl", parts["msg"]);
         }
 
         [Fact]

@@ -1,0 +1,80 @@
+extern alias server;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PlayTests
+    {
+        const string T = Harness.TABLE;
+
+        /// <summary>Seat 0 (the player): a set of queens and a run of spades to be; seat 1 holds three nines; seat 2 no meld.</summary>
+        public static List<string> Deck(params string[] picks)
+        {
+            List<string> deck = "QC QD QH 4S 5S 6S 2C 9D 3H 7C 8D KS 9C 9H 9S AC 3C 5C JC 2D 4D TD AH KH 2S 8S TS QS 3D 5D 7D JD 2H 4H 6H 8H".Split(' ').ToList();
+            deck.AddRange(picks);
+            deck.AddRange("7S AS AD 3S 4C 5H 6C 6D 7H 8C TC TH JS JH KC KD".Split(' ').Except(picks));
+            return deck;
+        }
+
+        public static void StartHand(Harness h, List<string> deck, int antes = 5)
+        {
+            h.Server.Dealer.BotSeconds = 0.2;
+            h.Server.Dealer.ResultSeconds = 1;
+            h.Server.Dealer.NextDeck = deck;
+            h.Login("ann");
+            h.Watch(0);
+            h.Sit(antes);
+            h.WaitFor(T, "anteBtn [button]");
+            h.Do("click " + T + "/actionContainer/anteActionSet/anteBtn");
+            h.WaitFor(T, "pickDeckBtn [button]");
+        }
+
+        [Fact]
+        public void AHandGoesFromAnteToTheResultAndTheNextHand()
+        {
+            using (Harness h = new Harness())
+            {
+                StartHand(h, Deck());
+                string table = Host.Commands.Show(T);
+                Assert.Contains("balanceTxt \"1,450.00\"", Host.Commands.Show("Lobby/Header"));
+                Assert.Contains("amtTxt \"30.00\"", table);
+                Assert.Equal(12, Host.Commands.Find(T + "/myHand").transform.childCount);
+                Assert.Contains("cardsRemainTxt \"12\"", Host.Commands.Show(T + "/playersContainer/playerRight"));
+
+                h.Do("click " + T + "/actionContainer/pickActionSet/pickDeckBtn");
+                h.WaitFor(T + "/myHand", "[image 7S]");
+                h.Select("QC", "QD", "QH");
+                h.Do("click " + T + "/actionContainer/meldDumpActionSet/meldBtn");
+                Assert.Contains("[image QD]", Host.Commands.Show(T + "/topHandSetContainer"));
+                h.Select("KS");
+                h.Do("click " + T + "/actionContainer/meldDumpActionSet/dumpCardBtn");
+                h.WaitFor(T + "/turnHintContainer", "Bot");
+                h.WaitFor(T + "/rightHandSetContainer", "[image 9H]");
+                h.WaitFor(T, "pickDeckBtn [button]", 15);
+                Assert.Contains("pickDumpBtn [button disabled]", Host.Commands.Show(T));
+                h.WaitFor(T + "/_lastDumpCard", "[image QS]");
+
+                h.Do("click " + T + "/actionContainer/pickActionSet/pickDeckBtn");
+                h.WaitFor(T + "/myHand", "[image 3S]");
+                h.Select("4S", "5S", "6S", "7S");
+                h.Do("click " + T + "/actionContainer/meldDumpActionSet/meldBtn");
+                h.Select("9D");
+                h.Do("click " + T + "/rightHandSetContainer/handSets/meldsPanel/handPref");
+                Assert.Contains("[image 9D]", Host.Commands.Show(T + "/rightHandSetContainer"));
+                h.Select("8D");
+                h.Do("click " + T + "/actionContainer/meldDumpActionSet/dumpCardBtn");
+                Assert.Equal(4, h.Server.Dealer.Tables[0].Seats[1].Melds[0].Cards.Count);
+
+                h.WaitFor(T, "fightBtn [button]", 15);
+                h.Do("click " + T + "/actionContainer/fightActionSet/fightBtn");
+                string result = h.WaitFor(T + "/GameRstContainer", "playernameTxt \"ann\"", 15);
+                Assert.Contains("pointsTxt \"15\"", result);
+                Assert.Contains("playernameTxt \"Bot Dee\"", result);
+                h.WaitFor(T, "anteBtn [button]", 20);
+                Assert.Contains("playerBalanceTxt \"70.00\"", Host.Commands.Show(T + "/playersContainer/playerTop"));
+            }
+        }
+    }
+}
