@@ -83,9 +83,10 @@ namespace GameServer
             }
         }
 
-        /// <summary>A table of that level with a free seat, a new one when none has; answered as a watch.</summary>
-        public void QuickPlay(Client c, string level)
+        /// <summary>A table of that level (1 low, 2 medium, 3 high) with a free seat, a new one when none has; answered as a watch.</summary>
+        public void QuickPlay(Client c, string levelNumber)
         {
+            string level = levelNumber == "3" ? "high" : levelNumber == "2" ? "medium" : "low";
             Table t;
             lock (sync) t = tables.FirstOrDefault(x => x.Level == level && x.Seats.Contains(null) && x.SeatOf(c) < 0 && !x.Watchers.Contains(c)) ?? AddTable(level);
             Watch(c, t.Id);

@@ -71,14 +71,23 @@ namespace Game.Tests
             return Host.Commands.Show(path);
         }
 
-        public const string TABLE = "Tables/tablesPanel/tablePref";
+        /// <summary>The path of the table in front (the last one shown).</summary>
+        public static string TABLE
+        {
+            get
+            {
+                int last = Host.Commands.Find("Tables/tablesPanel").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf) - 1;
+                return "Tables/tablesPanel/tablePref" + (last > 0 ? "#" + last : string.Empty);
+            }
+        }
 
         /// <summary>Opens the row-th table of the battle list as a watcher.</summary>
         public string Watch(int row)
         {
+            WaitFor("Lobby/Battles", "Loading", shown: false);
             WaitFor("Lobby/Battles/gridPanel", "gameRowPref");
             Do("click Lobby/Battles/gridPanel/gameRowPref" + (row > 0 ? "#" + row : string.Empty));
-            return WaitFor(TABLE, "JoinContainer");
+            return WaitFor("Tables", "JoinContainer");
         }
 
         /// <summary>Takes the free top seat with a buy-in of that many antes.</summary>
