@@ -66,6 +66,8 @@ namespace Game.Tests
                 h.Select("8D");
                 h.Do("click " + T + "/actionContainer/meldDumpActionSet/dumpCardBtn");
                 Assert.Equal(4, h.Server.Dealer.Tables[0].Seats[1].Melds[0].Cards.Count);
+                string sent = Singleton<TableManager>.Instance.getTableLog(1).Last(m => !m.isServerMessage).message;
+                Assert.Contains("mid=6;mamt=0;mdtl=8D|34-QH'QC'QD:66-4S'5S'6S'7S:16-2C'3S'3H'7C|34-9S'9H'9C:9D|EOM", sent);
 
                 h.WaitFor(T, "fightBtn [button]", 15);
                 h.Do("click " + T + "/actionContainer/fightActionSet/fightBtn");
