@@ -168,6 +168,9 @@ namespace Host
             { "loseSummary.summaryPanel", "loseAmt0:Text,loseAmt0/detail:Text,loseAmt1:Text,loseAmt1/detail:Text,loseAmt2:Text,loseAmt2/detail:Text" },
             { "chat.ChatVScroller", "Scrollbar" },
             { "TableTutorial.*", "@MainContainer" },
+            { "TableTutorial.TutorialTxt", "@TutorialContainer" },
+            { "TableTutorial.Avatar", "@TutorialContainer" },
+            { "TableTutorial.HintCloseButton", "@HintContainer" },
         };
 
         static GameObject prefabs;
