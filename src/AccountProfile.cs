@@ -42,6 +42,22 @@ public class AccountProfile : Singleton<AccountProfile>
 
     }
 
+    void Awake()
+    {
+        // The companion chosen on a tile becomes the account's avatar.
+        GameCompanion.onCompanionSelectEvent += onCompanionSelect;
+    }
+
+    void OnDestroy()
+    {
+        GameCompanion.onCompanionSelectEvent -= onCompanionSelect;
+    }
+
+    private void onCompanionSelect(int avatarId)
+    {
+        avatar = avatarId;
+    }
+
     /// <summary>
     /// True only when username is neither null nor empty; logout clears it to null, which makes
     /// this false.

@@ -12,6 +12,8 @@ namespace GameServer
         public int Avatar = 1;
         public double DailyBonus;
         public DateTime BonusDay;
+        /// <summary>Winnings by table level, for the top players.</summary>
+        public Dictionary<string, double> Won = new Dictionary<string, double>();
     }
 
     public class Accounts

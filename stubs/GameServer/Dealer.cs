@@ -369,6 +369,7 @@ namespace GameServer
         {
             Seat w = t.Seats[winner];
             w.Worth += t.Pot;
+            if (w.Account != null) w.Account.Won[t.Level] = (w.Account.Won.ContainsKey(t.Level) ? w.Account.Won[t.Level] : 0) + t.Pot - t.Ante;
             List<string> summary = new List<string>();
             foreach (Seat s in t.Taken.Where(s => s != w))
             {

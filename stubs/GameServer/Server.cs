@@ -13,7 +13,7 @@ namespace GameServer
     public class Server
     {
         TcpListener listener;
-        Web web;
+        public Web Web;
         public readonly Accounts Accounts = new Accounts();
         public readonly Dealer Dealer;
 
@@ -40,8 +40,8 @@ namespace GameServer
                 probe.Stop();
             }
             HttpPort = httpPort;
-            web = new Web(Accounts);
-            web.Start(httpPort);
+            Web = new Web(Accounts);
+            Web.Start(httpPort);
             Thread accept = new Thread(AcceptLoop) { IsBackground = true };
             accept.Start();
         }
@@ -50,7 +50,7 @@ namespace GameServer
         public void Stop(bool tcpOnly = false)
         {
             listener.Stop();
-            if (!tcpOnly) web.Stop();
+            if (!tcpOnly) Web.Stop();
             lock (clients)
             {
                 foreach (Client c in clients) c.Close();
@@ -187,9 +187,29 @@ namespace GameServer
             client.Send("cmd=" + (int)ServerCommands.GS_REQ_BALANCE + ";rst=" + ConstantUtils.CMDRST_OK + ";csid=" + client.Session + ";" + Accounts.AccountPart(client.Account, false));
         }
 
-        /// <summary>An operator line from standard input.</summary>
+        /// <summary>
+        /// An operator line from standard input: "broadcast TEXT" sends an admin message to every
+        /// client, "jackpot NAME AMOUNT" announces a megajackpot winner.
+        /// </summary>
         public void Operator(string line)
         {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            string message = null;
+            if (words[0] == "broadcast" && words.Length > 1)
+                message = "cmd=" + ConstantUtils.CMD_ADMIN_MESSAGE + ";rst=" + ConstantUtils.CMDRST_OK + ";msg=type=broadcast,id=0,player=admin,message=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(words[1]));
+            else if (words[0] == "jackpot" && words.Length > 1 && words[1].LastIndexOf(' ') > 0)
+            {
+                string name = words[1].Substring(0, words[1].LastIndexOf(' '));
+                double amount = double.Parse(words[1].Substring(name.Length + 1), System.Globalization.CultureInfo.InvariantCulture);
+                message = "cmd=" + ConstantUtils.CMD_NOTIFY_MEGAJACKPOT_WINNER + ";rst=" + ConstantUtils.CMDRST_OK + ";mjw=0|World|" + name + "|" + amount + "|0";
+            }
+            if (message == null)
+            {
+                Console.Error.WriteLine("operator: broadcast TEXT | jackpot NAME AMOUNT");
+                return;
+            }
+            lock (clients)
+                foreach (Client c in clients) c.Send(message);
         }
     }
 
