@@ -12,7 +12,10 @@ namespace Host
     {
         public const float FRAME_SECONDS = 1f / 30f;
 
-        /// <summary>Settings: --server HOST:PORT, --web URL, --prefs FILE, --fbtoken TOKEN.</summary>
+        /// <summary>The scene to start with: --scene N (0 the game, 2 the Facebook Pay example).</summary>
+        public static int startScene = GameScenes.SCN_MAIN;
+
+        /// <summary>Settings: --server HOST:PORT, --web URL, --prefs FILE, --fbtoken TOKEN, --scene N.</summary>
         public static void Configure(string[] args)
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
@@ -29,6 +32,7 @@ namespace Host
                     case "--web": web = args[i + 1]; break;
                     case "--prefs": prefs = args[i + 1]; break;
                     case "--fbtoken": fbtoken = args[i + 1]; break;
+                    case "--scene": startScene = int.Parse(args[i + 1]); break;
                     default: throw new ArgumentException("unknown setting " + args[i]);
                 }
             }
@@ -55,7 +59,7 @@ namespace Host
             reader.Start();
 
             Commands commands = new Commands(Console.Out);
-            EngineLoop.LoadSceneNow(GameScenes.SCN_MAIN);
+            EngineLoop.LoadSceneNow(startScene);
             DateTime resumeAt = DateTime.MinValue;
             while (true)
             {

@@ -183,6 +183,7 @@ namespace Host
             {
                 case GameScenes.SCN_MAIN: BuildMain(); break;
                 case GameScenes.SCN_LOBBY: BuildLobby(); break;
+                case SCN_PAY_EXAMPLE: Node("PayExample", null, typeof(Main).Assembly.GetType("Facebook.Unity.Example.Pay")); break;
                 default: Debug.LogError("No scene " + index); break;
             }
         }

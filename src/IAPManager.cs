@@ -117,6 +117,18 @@ public class IAPManager : Singleton<IAPManager>
         StoreEvents.OnItemPurchased += onItemPurchased;
     }
 
+    private void OnDestroy()
+    {
+        // The store events are static: a store left behind by an earlier lobby would handle each
+        // purchase again.
+        StoreEvents.OnSoomlaStoreInitialized -= onSoomlaStoreInitialized;
+        StoreEvents.OnMarketPurchase -= onMarketPurchase;
+        StoreEvents.OnMarketPurchaseStarted -= onMarketPurchaseStarted;
+        StoreEvents.OnMarketPurchaseCancelled -= onMarketPurchaseCancelled;
+        StoreEvents.OnMarketPurchaseDeferred -= onMarketPurchaseDeferred;
+        StoreEvents.OnItemPurchased -= onItemPurchased;
+    }
+
     private void onMarketPurchaseStarted(PurchasableVirtualItem pvi)
     {
         Debug.Log("onMarketPurchaseStarted");

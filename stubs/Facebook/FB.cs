@@ -92,6 +92,7 @@ namespace Facebook.Unity.Example
 
         T Child<T>(string label) where T : Component
         {
+            label = label.Trim();
             Transform t = transform.Find(label);
             if (t == null)
             {
@@ -110,7 +111,7 @@ namespace Facebook.Unity.Example
         protected bool Button(string label)
         {
             Button button = Child<Button>(label);
-            if (button.onClick == null || !pressed.Contains("+" + label))
+            if (!pressed.Contains("+" + label))
             {
                 pressed.Add("+" + label);
                 button.onClick.AddListener(() => pressed.Add(label));

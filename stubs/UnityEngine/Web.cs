@@ -106,7 +106,8 @@ namespace UnityEngine
         {
             if (value == null) return null;
             Type type = value.GetType();
-            if (value is string || type.IsPrimitive || type.IsEnum) return JsonValue.Create(type.IsEnum ? Convert.ToInt32(value) : value);
+            if (type.IsEnum) return JsonValue.Create(Convert.ToInt32(value));
+            if (value is string || type.IsPrimitive) return System.Text.Json.JsonSerializer.SerializeToNode(value, type);
             if (value is IList)
             {
                 JsonArray arr = new JsonArray();
