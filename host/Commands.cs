@@ -47,7 +47,7 @@ namespace Host
                 {
                     case "": break;
                     case "quit": return false;
-                    case "wait": wait = float.Parse(rest, CultureInfo.InvariantCulture); break;
+                    case "wait": wait = Number(rest); break;
                     case "show": output.Write(Show(rest)); break;
                     case "click": Click(rest); break;
                     case "toggle": Get<Toggle>(rest).isOn = !Get<Toggle>(rest).isOn; break;
@@ -57,33 +57,51 @@ namespace Host
                         string path = verb == "type" ? rest.Split(' ')[0] : rest.Substring(0, space);
                         string value = verb == "type" ? rest.Substring(path.Length).TrimStart(' ') : rest.Substring(space + 1);
                         if (verb == "type") Get<InputField>(path).text = value;
-                        else Get<Slider>(path).value = float.Parse(value, CultureInfo.InvariantCulture);
+                        else Get<Slider>(path).value = Number(value);
                         break;
                     default: output.WriteLine("unknown command: " + verb); break;
                 }
             }
-            catch (Exception e)
+            catch (Refused e)
             {
                 output.WriteLine("refused: " + e.Message);
+            }
+            catch (Exception e)
+            {
+                // A script's own failure, logged as the engine would.
+                Debug.LogException(e);
             }
             output.Flush();
             return true;
         }
 
+        /// <summary>A command the screen does not take: no such object, inactive, not interactable, not a number.</summary>
+        class Refused : Exception
+        {
+            public Refused(string message) : base(message) { }
+        }
+
+        static float Number(string text)
+        {
+            float n;
+            if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out n)) throw new Refused("not a number: " + text);
+            return n;
+        }
+
         static T Get<T>(string path) where T : Component
         {
             GameObject go = Find(path);
-            if (go == null) throw new ArgumentException("no object " + path);
-            if (!go.activeInHierarchy) throw new ArgumentException(path + " is not active");
+            if (go == null) throw new Refused("no object " + path);
+            if (!go.activeInHierarchy) throw new Refused(path + " is not active");
             T c = go.GetComponent<T>();
-            if (c == null) throw new ArgumentException(path + " has no " + typeof(T).Name);
+            if (c == null) throw new Refused(path + " has no " + typeof(T).Name);
             return c;
         }
 
         static void Click(string path)
         {
             Button button = Get<Button>(path);
-            if (!button.interactable || !button.enabled) throw new ArgumentException(path + " is not interactable");
+            if (!button.interactable || !button.enabled) throw new Refused(path + " is not interactable");
             button.onClick.Invoke();
         }
 

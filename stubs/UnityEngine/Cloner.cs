@@ -29,7 +29,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.activeSelfFlag = false;
-            copy.tag = source.tag;
             map[source] = copy;
             map[source.transform] = copy.transform;
             CopyFields(source.transform, copy.transform, map);

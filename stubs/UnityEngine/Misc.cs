@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static event Action<Exception> onException;
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e)
         {
@@ -35,11 +34,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
         internal static void Advance(float dt)
         {
-            deltaTime = dt;
             time += dt;
             frameCount++;
         }
@@ -109,11 +106,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture == null ? "sprite" : texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 

@@ -75,19 +75,14 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour
     {
         public int sortingOrder;
-        public RenderMode renderMode;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -98,21 +93,18 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public virtual void SetNativeSize() { }
     }
 
     public class Text : Graphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
         public Sprite sprite;
         public bool preserveAspect;
-        public float fillAmount = 1f;
     }
 
     public class RawImage : Graphic
@@ -123,7 +115,6 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public void Select() { }
     }
 
     public class Button : Selectable
@@ -153,7 +144,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public bool wholeNumbers;
         float min, max = 1f, current;
         public float minValue { get { return min; } set { min = value; this.value = current; } }
         public float maxValue { get { return max; } set { max = value; this.value = current; } }
@@ -163,7 +153,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, min, max);
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (v == current) return;
                 current = v;
                 onValueChanged.Invoke(v);
@@ -181,7 +170,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public OnChangeEvent onEndEdit = new OnChangeEvent();
         public int characterLimit;
         string current = string.Empty;
         public string text
@@ -198,11 +186,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Shadow : MonoBehaviour
-    {
-        public Color effectColor = Color.black;
-        public Vector2 effectDistance = new Vector2(1, -1);
-    }
+    public class Shadow : MonoBehaviour { }
 
     public class Outline : Shadow { }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,10 @@ namespace Game.Tests
 
         public Harness(int tablesPerLevel = 2)
         {
+            // A fresh process: no handler of an earlier test's objects stays on the game's static events.
+            foreach (Type type in typeof(GameMonoBehaviour).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
             Server = new server::GameServer.Server(tablesPerLevel);
             File.Delete(prefs);
             Server.Start(0, 0);

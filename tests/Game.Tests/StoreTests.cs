@@ -77,6 +77,8 @@ namespace Game.Tests
                 IAPListHolder pending = IAPManager.GetPendingPurchases();
                 Assert.Single(pending.list);
                 Assert.Equal(32, pending.list[0].IAPKey.Length);
+                for (int i = 0; i < 60; i++) h.Frame();
+                Assert.Single(IAPManager.GetPendingPurchases().list);
 
                 h.Server.Web = new server::GameServer.Web(h.Server.Accounts);
                 h.Server.Web.Start(h.Server.HttpPort);
