@@ -17,7 +17,6 @@ namespace UnityEngine
 
         /// <summary>Builds the objects of a scene; set by the host.</summary>
         public static Action<int> sceneBuilder;
-        public static int activeScene;
 
         public static IEnumerable<GameObject> Roots { get { return roots.ToList(); } }
 
@@ -159,7 +158,6 @@ namespace UnityEngine
         public static void LoadSceneNow(int index)
         {
             foreach (GameObject root in roots.ToList()) if (!root.keep) DestroyNow(root);
-            activeScene = index;
             if (sceneBuilder != null) sceneBuilder(index);
         }
 
