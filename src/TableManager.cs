@@ -87,6 +87,8 @@ public class TableManager: Singleton<TableManager> {
 		
 		table.onLeaveTableEvent += this.leaveTable;
 		table.onTableUpdateEvent += this.onTableArenaInfoUpdate;
+		// A logout empties the tables view, so the queues go with it.
+		Lobby.onLogoutEvent += this.resetDict;
 	}
 	
 	

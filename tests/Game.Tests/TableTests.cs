@@ -81,6 +81,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATableWatchedBeforeALogoutOpensAgainAfterLogin()
+        {
+            using (Harness h = new Harness())
+            {
+                h.Login("ann");
+                h.Watch(0);
+                h.Do("click Lobby/logoutBtn");
+                h.WaitFor("Main", "loginBtn");
+                h.Login("ann");
+                Assert.Contains("_tableNameTxt \"Low Arena 1\"", h.Watch(0));
+            }
+        }
+
+        [Fact]
         public void TakingASeatBuysInFromTheBalance()
         {
             using (Harness h = new Harness())
