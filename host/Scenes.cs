@@ -104,7 +104,7 @@ namespace Host
             { "chat.ChatLeftText", "@ChatLeft" },
             { "chat.ChatBtn", "@" },
             { "GameInfo._infoSprites", "#4" },
-            { "GameInfo._dumpedCards", "#5,@_dumpedCardsContainer" },
+            { "GameInfo._dumpedCards", "#16,@_dumpedCardsContainer" }, // a pile holds at most the 16 cards left after the deal
             { "GameInfo._lastDumpCard", "Button" },
             { "GameInfo._dumpedCardsContainer", "Button" },
             { "Card", "CardBg:Image+Outline+Shadow,LayoutElement" },

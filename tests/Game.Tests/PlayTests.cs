@@ -129,6 +129,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WhenTheDeckRunsOutTheLowestHandWins()
+        {
+            using (Harness h = new Harness())
+            {
+                h.Server.Dealer.TurnSeconds = 0.3;
+                h.Server.Dealer.BotSeconds = 0.1;
+                h.Server.Dealer.NextDeck = ("8S 4C TS TD 4S 9H QC 7H JC KS 3D 9S QH 3S AD AC 4D 5C KH 6S 9D JD QS TH 2S KD 9C TC AH 8D 7C 3C 6D QD "
+                    + "3H 7S 5D 8C 5S 8H KC AS JH 2D 4H 6H 2H 6C 5H JS 2C 7D").Split(' ').ToList();
+                h.Login("ann");
+                h.Watch(0);
+                h.Sit(5);
+                h.WaitFor(T + "/GameRstContainer", "DECK RUNS OUT", 30);
+                Assert.Equal(16, h.Server.Dealer.Tables[0].Dump.Count);
+            }
+        }
+
+        [Fact]
         public void FoldingADrawGivesTheHandToTheCaller()
         {
             using (Harness h = new Harness())
