@@ -1,11 +1,10 @@
 /// <summary>
-/// Answers of a confirm dialog, equal to ModalDialog's options.
+/// The answer of a confirm dialog that the table checks, equal to ModalDialog's option.
 /// </summary>
 public class GMTypes
 {
 	public enum yesno
 	{
 		YES = ModalDialog.OPTION_YES,
-		NO = ModalDialog.OPTION_NO,
 	}
 }
