@@ -52,12 +52,13 @@ namespace Host
                     case "click": Click(rest); break;
                     case "toggle": Get<Toggle>(rest).isOn = !Get<Toggle>(rest).isOn; break;
                     case "type":
+                        string path = rest.Split(' ')[0];
+                        Get<InputField>(path).text = rest.Substring(path.Length).TrimStart(' ');
+                        break;
                     case "slide":
                         int space = rest.LastIndexOf(' ');
-                        string path = verb == "type" ? rest.Split(' ')[0] : rest.Substring(0, space);
-                        string value = verb == "type" ? rest.Substring(path.Length).TrimStart(' ') : rest.Substring(space + 1);
-                        if (verb == "type") Get<InputField>(path).text = value;
-                        else Get<Slider>(path).value = Number(value);
+                        if (space < 0) throw new Refused("slide PATH VALUE");
+                        Get<Slider>(rest.Substring(0, space)).value = Number(rest.Substring(space + 1));
                         break;
                     default: output.WriteLine("unknown command: " + verb); break;
                 }

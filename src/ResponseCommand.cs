@@ -16,6 +16,7 @@ public class ResponseCommand
 	private int _command;
 	private int _commandRst;
 	private GameMdl _gameMdl;
+	private List<GameMdl> _games;
 	private Dictionary<string, string> _parts = new Dictionary<string, string>();
 
 	public int? customCommand { get; set; }
@@ -82,21 +83,25 @@ public class ResponseCommand
 		}
 	}
 
+	/// <summary>Parsed once, on first use; the count reads the same list.</summary>
 	public List<GameMdl> gridGamesProperty
 	{
 		get
 		{
-			List<GameMdl> games = new List<GameMdl>();
-			if (!string.IsNullOrEmpty(getPart("games")))
+			if (_games == null)
 			{
-				foreach (string gameStr in getPart("games").Split(GAMES_SEP))
+				_games = new List<GameMdl>();
+				if (!string.IsNullOrEmpty(getPart("games")))
 				{
-					GameMdl game = new GameMdl();
-					game.processData(gameStr);
-					games.Add(game);
+					foreach (string gameStr in getPart("games").Split(GAMES_SEP))
+					{
+						GameMdl game = new GameMdl();
+						game.processData(gameStr);
+						_games.Add(game);
+					}
 				}
 			}
-			return games;
+			return _games;
 		}
 	}
 
