@@ -32,6 +32,7 @@ namespace Host
             { "ModalDialog.yesBTN", "Text" },
             { "ModalDialog.noBTN", "Text" },
             { "profile.BonusPot", "pot" },
+            { "dailyBonus.*", "@dailyBonusContainer" },
             { "Welcome.*", "@WelcomeContainer" },
             { "Welcome.optionsContainer", "hintsBtn:Button" },
             { "Welcome.lobbyInfoContainer", "Button" },
@@ -372,8 +373,10 @@ namespace Host
             Fill(lobbyScript);
 
             profile header = Panel<profile>("Header", lobby);
-            Panel<dailyBonus>("DailyBonus", lobby);
-            Panel<Welcome>("Welcome", lobby);
+            dailyBonus bonus = Panel<dailyBonus>("DailyBonus", lobby);
+            Wire("closeBtn", bonus.dailyBonusContainer.transform, bonus.dailyBonusContainer, "SetActive", false);
+            Welcome welcome = Panel<Welcome>("Welcome", lobby);
+            Wire("closeBtn", welcome.WelcomeContainer.transform, welcome.WelcomeContainer, "SetActive", false);
             MyArenas arenas = Panel<MyArenas>("MyArenas", lobby);
             Wire("resetPwdBtn", arenas.optionsContainerBox.transform, resetPwd.gameObject, "SetActive", true);
             Panel<gamesGrid>("Battles", lobby);
@@ -437,6 +440,7 @@ namespace Host
             tables.LobbyCanvas = root.GetComponent<Canvas>();
             tables.TablesCanvas = tablesRoot.GetComponent<Canvas>();
             Fill(tables);
+            tables.tablePref.GetComponent<loadChips>().noCreditsTxt.text = "Your balance is too low for this table.";
             tables.tablePref.GetComponent<actions>().myHand.GetComponent<hand>().isPlayingHand = true;
             tablePlayersHandSets sets = tables.tablePref.GetComponent<tablePlayersHandSets>();
             sets.topHandSetContainer.transform.Find("handSets").GetComponent<playerHandSet>().position = 0;

@@ -138,7 +138,7 @@ public class ResponseCommand
 	}
 
 	/// <summary>
-	/// Puts the account part, when the line has one, into the profile.
+	/// Puts the account part, when the line has one, into the profile: all of it at login, else the balance.
 	/// </summary>
 	public void applyAccount(AccountProfile profile)
 	{
@@ -148,6 +148,10 @@ public class ResponseCommand
 		}
 		string[] acc = getPart("acc").Split('|');
 		profile.balance = double.Parse(acc[0], CultureInfo.InvariantCulture);
+		if (commandProperty != ConstantUtils.CMD_LOGIN)
+		{
+			return;
+		}
 		profile.avatar = int.Parse(acc[1]);
 		profile.profilePic = acc[2];
 		profile.dailyBonus = new DailyBonusMdl();

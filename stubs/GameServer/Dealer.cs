@@ -60,6 +60,7 @@ namespace GameServer
         void Broadcast(Table t)
         {
             foreach (Client c in t.Viewers.ToList()) Send(c, ConstantUtils.CMD_PAYOUT, ConstantUtils.CMDRST_OK, "gm=" + t.Model(c));
+            t.AnteOver = false;
         }
 
         public void List(Client c, int cmd)
@@ -256,11 +257,9 @@ namespace GameServer
             t.HandId++;
             t.Phase = Phase.Play;
             t.Picked = false;
-            SetTurn(t, (t.HandId - 1) % 3);
             t.LastMove = t.Turn + "|" + t.Seats[t.Turn].Name + "|ante-start|" + t.Ante;
+            SetTurn(t, (t.HandId - 1) % 3);
             t.AnteOver = true;
-            Broadcast(t);
-            t.AnteOver = false;
         }
 
         bool Pick(Table t, bool fromDump)

@@ -118,6 +118,10 @@ namespace Game.Tests
                 Assert.Contains("lobbyInfoContainer", Host.Commands.Show("Lobby/Welcome"));
                 h.Do("click Lobby/Welcome/WelcomeContainer/lobbyInfoContainer");
                 Assert.Contains("hintsBtn", Host.Commands.Show("Lobby/Welcome"));
+                h.Do("click Lobby/Welcome/WelcomeContainer/closeBtn");
+                h.Do("click Lobby/DailyBonus/dailyBonusContainer/closeBtn");
+                Assert.DoesNotContain("WelcomeContainer", Host.Commands.Show("Lobby"));
+                Assert.DoesNotContain("dailyBonus", Host.Commands.Show("Lobby/DailyBonus"));
 
                 h.Do("click Lobby/logoutBtn");
                 h.WaitFor("Main", "loginBtn");

@@ -133,6 +133,11 @@ namespace Game.Tests
                 Assert.Contains("CheckIcon", Host.Commands.Show("Lobby/Companions/Companion3"));
                 Assert.DoesNotContain("CheckIcon", Host.Commands.Show("Lobby/Companions/Companion1"));
                 Assert.Contains("[image avatars/avatar3_1]", Host.Commands.Show("Lobby/Header/profileImg"));
+                h.Watch(0);
+                h.Sit(1);
+                h.WaitFor("Lobby/Header", "balanceTxt \"1,490.00\"");
+                h.Do("click " + Harness.TABLE + "/_lobbyBtn");
+                Assert.Contains("[image avatars/avatar3_1]", Host.Commands.Show("Lobby/Header/profileImg"));
 
                 h.Do("click Lobby/DebugLogs/logsBtn");
                 Assert.Contains("logsGridContainer", Host.Commands.Show("Lobby/DebugLogs"));

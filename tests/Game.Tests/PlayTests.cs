@@ -38,8 +38,9 @@ namespace Game.Tests
             {
                 StartHand(h, Deck());
                 string table = Host.Commands.Show(T);
+                Assert.True(new[] { "anteTop", "anteRight", "anteLeft" }.All(table.Contains), "each seat shows its ante chip");
                 Assert.Contains("balanceTxt \"1,450.00\"", Host.Commands.Show("Lobby/Header"));
-                Assert.Contains("amtTxt \"30.00\"", table);
+                h.WaitFor(T + "/potMain", "amtTxt \"30.00\"");
                 Assert.Equal(12, Host.Commands.Find(T + "/myHand").transform.childCount);
                 Assert.Contains("cardsRemainTxt \"12\"", Host.Commands.Show(T + "/playersContainer/playerRight"));
 

@@ -135,7 +135,7 @@ namespace Game.Tests
                 h.Watch(0);
                 h.Do("click " + T + "/JoinContainer/JoinTop");
                 string buyIn = Host.Commands.Show(T + "/loadChipsContainer");
-                Assert.Contains("noCreditsTxt", buyIn);
+                Assert.Contains("noCreditsTxt \"Your balance is too low for this table.\"", buyIn);
                 Assert.DoesNotContain("okBtn", buyIn);
             }
         }
