@@ -90,7 +90,7 @@ public class AnalyticsService : Singleton<AnalyticsService>
         {
             // Events with an empty action are dropped; a missing username key throws here, outside
             // the try block.
-            if(this._analyticRequest[GameAnalytics.PARAM_USERNAME] != null || (this._analyticRequest[GameAnalytics.PARAM_USERNAME] as string) != string.Empty)
+            if(this._analyticRequest[GameAnalytics.PARAM_USERNAME] != null && (this._analyticRequest[GameAnalytics.PARAM_USERNAME] as string) != string.Empty)
             {
                 try
                 {

@@ -65,6 +65,8 @@ internal class Base64 {
     }
 
     public static byte[] decode(string s) {
+        // encode breaks its output into lines; the breaks carry no data.
+        s = s.Replace("\n", string.Empty);
         int num = 0;
         if (s.EndsWith("=")) {
             num++;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -79,7 +80,7 @@ public class GameLastMoveMdl
 			case MOVE_TYPE_ANTE:
 			case MOVE_TYPE_ANTE_START:
 				// Ante amounts must parse as numbers or the whole message fails.
-				amount = double.Parse( moveData );
+				amount = double.Parse( moveData, CultureInfo.InvariantCulture );
 				break;
 			case MOVE_TYPE_CALL_SHOW:
 				fight = true;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -193,10 +194,10 @@ public class GameMdl : BasicGameMdl
 				}
 				break;
 			case PARAM_MAX_BET:
-				maxBet = double.Parse( game_value );
+				maxBet = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_MIN_BET:
-				minBet = double.Parse( game_value );
+				minBet = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_LAST_MOVE:
 				lastMove = new GameLastMoveMdl();
@@ -254,7 +255,7 @@ public class GameMdl : BasicGameMdl
 				}
 				break;
 			case PARAM_RML:
-				gameInfo.rml = double.Parse( game_value );
+				gameInfo.rml = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_WIN_METHOD:
 				gameResult.winMethod = int.Parse( game_value );
@@ -274,7 +275,7 @@ public class GameMdl : BasicGameMdl
 
 				break;
 			case PARAM_ANTE:
-				gameInfo.ante = double.Parse( game_value );
+				gameInfo.ante = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_HAND_DETAIL:
 				myHand = new TongitsHandsMdl();
@@ -289,16 +290,16 @@ public class GameMdl : BasicGameMdl
 				gameInfo.deckInfo.processDumpData( game_value );
 				break;
 			case PARAM_TOTAL_WON:
-				gameResult.TotalWon =  double.Parse( game_value );
+				gameResult.TotalWon =  double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_TOTAL_RAKE:
-				gameResult.TotalRake =  double.Parse( game_value );
+				gameResult.TotalRake =  double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_TOTAL_NET:
-				gameResult.TotalNet = double.Parse( game_value );
+				gameResult.TotalNet = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			case PARAM_MJP:
-				gameInfo.mjp_fee = double.Parse( game_value );
+				gameInfo.mjp_fee = double.Parse( game_value, CultureInfo.InvariantCulture );
 				break;
 			// Pots are "name|amount" items split by a quote; empty items are skipped and a
 			// repeated name throws.
@@ -310,7 +311,7 @@ public class GameMdl : BasicGameMdl
 					if ( potStr != string.Empty )
 					{
 						string[] potData = potStr.Split( '|' );
-						double dPotAmount = double.Parse( potData[ 1 ] );
+						double dPotAmount = double.Parse( potData[ 1 ], CultureInfo.InvariantCulture );
 						gamePots.Add( potData[ 0 ], dPotAmount );
 					}
 				}
@@ -318,7 +319,7 @@ public class GameMdl : BasicGameMdl
 			case PARAM_POT_INFO:
 				string[] gameJContri_hitter = game_value.Split( '|' );
 				// Value is "jackpot|hitter"; the hitter is optional.
-				jackpot = gameJContri_hitter.Length >0 ? System.Convert.ToDouble(gameJContri_hitter[0]) : 0;
+				jackpot = gameJContri_hitter.Length >0 ? System.Convert.ToDouble(gameJContri_hitter[0], CultureInfo.InvariantCulture) : 0;
 				hitter = gameJContri_hitter.Length > 1 ? gameJContri_hitter[1] : string.Empty;
 				gameInfo.game_jackpot = jackpot;
 				break;
@@ -328,7 +329,7 @@ public class GameMdl : BasicGameMdl
 			case PARAM_ELAPSED_TIME:
 				// Milliseconds floored to seconds, less 2 and never below 0: 5400 gives 5.4 then
 				// 3.4, stored as 3 by Convert.ToInt32 rounding.
-				double elapsedTimeFloor = Math.Floor (double.Parse (game_value)) / 1000;
+				double elapsedTimeFloor = Math.Floor (double.Parse (game_value, CultureInfo.InvariantCulture)) / 1000;
 				elapsedTimeFloor = elapsedTimeFloor >2 ? elapsedTimeFloor - 2 : 0;
 				elapsedTime = System.Convert.ToInt32( elapsedTimeFloor );
 					break;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -44,9 +45,10 @@ public class GameNextMoveMdl
 			case MOVE_TYPE_DUMP:
 			case MOVE_TYPE_OPTOUT:
 			case MOVE_TYPE_PICK:
+			case MOVE_TYPE_SHOW:
 				// These types need a numeric data field, so a missing one throws on the empty
 				// string.
-				amount = double.Parse( moveData );
+				amount = double.Parse( moveData, CultureInfo.InvariantCulture );
 				break;
 			default:
 				Debug.Log( "========== GameNextMoveMdl | Not handling: " + moveType + " ===========" );

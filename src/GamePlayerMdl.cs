@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -59,8 +60,8 @@ public class GamePlayerMdl
 	{
 		string[] dataArr = dataStr.Split( '|' );
 		position = int.Parse( dataArr [ 0 ] );
-		worth = double.Parse( dataArr [ 1 ] );
-		bet = double.Parse( dataArr [ 2 ] );
+		worth = double.Parse( dataArr [ 1 ], CultureInfo.InvariantCulture );
+		bet = double.Parse( dataArr [ 2 ], CultureInfo.InvariantCulture );
 		playerName = dataArr [ 3 ];
 		statusVal = int.Parse( dataArr [ 4 ] );
 		gender = int.Parse( dataArr [ 5 ] );

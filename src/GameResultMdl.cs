@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -45,10 +46,10 @@ public class GameResultMdl
 
         winnerPosition = int.Parse(dataArr[0]);
         winnerName = dataArr[1];
-        winnerAmount = double.Parse(dataArr[2]);
+        winnerAmount = double.Parse(dataArr[2], CultureInfo.InvariantCulture);
         winnerTongitsPoints = int.Parse(dataArr[3]);
         // An empty pot field counts as 0 instead of making double.Parse throw.
-        winnerPotAmount = (dataArr[4] != string.Empty) ? double.Parse(dataArr[4]) : 0;
+        winnerPotAmount = (dataArr[4] != string.Empty) ? double.Parse(dataArr[4], CultureInfo.InvariantCulture) : 0;
 
         // The pot is folded into the winner's amount, so winnerAmount no longer equals the raw
         // field. For example, 100 won plus 25 pot gives 125.

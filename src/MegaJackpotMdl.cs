@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Holds the mega jackpot amount for one play type, read from a list of entries.
@@ -24,7 +25,7 @@ public class MegaJackpotMdl
             // idx_play is never assigned in this class, so it stays at its default of 0.
             if (mdlTipo == idx_play) 
             {
-                mjp_amt = double.Parse(jp_arr[1]);    
+                mjp_amt = double.Parse(jp_arr[1], CultureInfo.InvariantCulture);    
                 break;
             }
         }

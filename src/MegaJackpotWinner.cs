@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// One mega jackpot win as announced for a table.
@@ -25,7 +26,7 @@ public class MegaJackpotWinner
         tableId = int.Parse(str_arr[0]);
         tableName = str_arr[1];
         userid = str_arr[2];
-        amount = double.Parse(str_arr[3]);
+        amount = double.Parse(str_arr[3], CultureInfo.InvariantCulture);
         pot_type = int.Parse(str_arr[4]);
         winner = userid;
     }

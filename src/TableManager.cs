@@ -226,9 +226,9 @@ public class TableManager: Singleton<TableManager> {
 			this._gamesAntePlayersDict[tableId] = playerStr;
 		}
 		yield return new WaitForSeconds(time);
-		// Removes the head only after the wait; if the table was left during the wait, this key no
-		// longer exists.
-		this._gamesDict[tableId].RemoveAt(0);
+		// Removes this response only after the wait; a table left during the wait has no queue,
+		// and one joined again has a new one.
+		if (this._gamesDict.ContainsKey(tableId)) this._gamesDict[tableId].Remove(respTbl);
 	}
 	
 	private void SendTableResponse(TableResponses tblResp) {

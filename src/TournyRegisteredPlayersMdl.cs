@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Tournament entrant, parsed from "name'stack".
@@ -15,7 +16,7 @@ public class TournyRegisteredPlayersMdl
 	{
 		string[] playerArr = dataStr.Split(new char [] {'\''});
 		playerName = playerArr[0];
-		playerStack = double.Parse(playerArr[1]);
+		playerStack = double.Parse(playerArr[1], CultureInfo.InvariantCulture);
 	}
 
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
@@ -34,7 +35,7 @@ public class WinDetailsDataMdl
         {
             if (str != string.Empty)
             {
-                double num = double.Parse(str);
+                double num = double.Parse(str, CultureInfo.InvariantCulture);
                 pointsLst.Add(num);
             }
         }

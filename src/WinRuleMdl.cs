@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -56,8 +57,8 @@ public class WinRuleMdl
 		string[] dataArr = dataStr.Split(new char[] {':'});
 		ttl = int.Parse(dataArr[0]);
 		ruleVal = int.Parse(dataArr[1]);
-		perc = double.Parse(dataArr[2]);
-		win_amt = double.Parse(dataArr[3]);
+		perc = double.Parse(dataArr[2], CultureInfo.InvariantCulture);
+		win_amt = double.Parse(dataArr[3], CultureInfo.InvariantCulture);
 	}
 	
 	/// <summary>

@@ -120,6 +120,12 @@ namespace Game.Tests
             foreach (string id in cardIds) Do("click " + CardPath(TABLE + "/myHand", id));
         }
 
+        /// <summary>Runs frames for that many seconds.</summary>
+        public void Run(double seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end;) Frame();
+        }
+
         public void Frame()
         {
             EngineLoop.Frame(Host.Program.FRAME_SECONDS);

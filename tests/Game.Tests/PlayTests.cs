@@ -126,6 +126,14 @@ namespace Game.Tests
                 }
                 string result = h.WaitFor(T + "/GameRstContainer", "playernameTxt \"ann\"");
                 Assert.Contains("tongitsBg", result);
+
+                // The result holds the table's queue while it shows; the table left and watched again meanwhile has a queue of its own.
+                h.Do("click " + T + "/_leaveBtn");
+                h.Do("click " + T + "/_modalContainer/modalObj/yesBTN");
+                h.WaitFor("Tables/tablesPanel", "tablePref", shown: false);
+                h.Watch(0);
+                h.Run(3);
+                Assert.Contains("JoinTop", Host.Commands.Show(T));
             }
         }
 

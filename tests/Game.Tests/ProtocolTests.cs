@@ -1,5 +1,6 @@
 extern alias server;
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 namespace Game.Tests
@@ -10,11 +11,22 @@ namespace Game.Tests
         public void GameModelLineFillsTheModel()
         {
             GameMdl gm = new GameMdl();
-            gm.processData("id=12,name=Arena One,ante=10,mx-pls=3,mn-pls=2,ts=1,grid=4,tp=1,"
-                + "pl-dtls=0|500|0|Bot A|0|1||2`1|300|10|Me|0|0||3,n-mv=1|pick|0,pots=main|30'side|5,accPot=120|Bot A");
+            // The server's amounts read the same on a device whose culture writes a decimal comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                gm.processData("id=12,name=Arena One,ante=2.5,mx-pls=3,mn-pls=2,ts=1,grid=4,tp=1,"
+                    + "pl-dtls=0|500|0|Bot A|0|1||2`1|300.5|10|Me|0|0||3,n-mv=1|pick|0,pots=main|30.5'side|5,accPot=120|Bot A");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(12, gm.tableId);
             Assert.Equal("Arena One", gm.gameInfo.tableName);
-            Assert.Equal(10, gm.gameInfo.ante);
+            Assert.Equal(2.5, gm.gameInfo.ante);
+            Assert.Equal(300.5, gm.MyPlayerInstance.worth);
             Assert.Equal("2/3", gm.gridRowPlayers);
             Assert.True(gm.tableStatusPlaying);
             Assert.False(gm.watcher);
@@ -23,7 +35,7 @@ namespace Game.Tests
             Assert.Equal(2, gm.nextMoveType);
             Assert.Equal("PICK CARD", gm.nextMoveAction);
             Assert.Equal(1, gm.nextMovePos);
-            Assert.Equal(35, gm.gamePots["main"] + gm.gamePots["side"]);
+            Assert.Equal(35.5, gm.gamePots["main"] + gm.gamePots["side"]);
             Assert.Equal("Bot A", gm.hitter);
         }
 
