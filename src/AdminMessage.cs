@@ -18,6 +18,13 @@ public class AdminMessage : GameMonoBehaviour
         GameEventManager.onCloseAdminResponseEvent += new GameEventManager.adminCloseEvent (onCloseAdminMessageEvent);
     }
 
+    public override void Delete()
+    {
+        base.Delete();
+        GameEventManager.onAdminResponseEvent -= onAdminMessageEvent;
+        GameEventManager.onCloseAdminResponseEvent -= onCloseAdminMessageEvent;
+    }
+
     // Use this for initialization
     void Start()
     {

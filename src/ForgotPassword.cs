@@ -167,13 +167,13 @@ public class ForgotPassword : GameMonoBehaviour
     }
     /// <summary>
     /// Expects a local part of letters, digits, "_", "-" or "."; the domain is either dotted names
-    /// ending in 2 to 4 letters or a bracketed numeric form.
+    /// ending in 2 or more letters or a bracketed numeric form.
     /// </summary>
     private bool IsValidEmail(string email)
     {
         string patternLax = @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" +
                   @"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\" +
-                  @".)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
+                  @".)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 
         Regex reStrict = new Regex(patternLax);
         if (reStrict.IsMatch(email))

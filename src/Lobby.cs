@@ -81,8 +81,6 @@ public class Lobby : GameMonoBehaviour
 		}
 		//put to front
 		LoginCanvas.sortingOrder = 1001;
-		// Application.Quit has no effect in the editor, so the scene load below still runs there.
-		Application.Quit();
 		//now goto main
 		try
 		{

@@ -94,7 +94,7 @@ public class Login : GameMonoBehaviour
 			string usr = PlayerPrefs.GetString (BAT_USR);
 			string pwd = PlayerPrefs.GetString (BAT_PWD);
 
-			if( string.IsNullOrEmpty(usr) || string.IsNullOrEmpty(pwd)) {
+			if( string.IsNullOrEmpty(usr)) {
 				return;
 			}
 
@@ -113,7 +113,8 @@ public class Login : GameMonoBehaviour
         {
 			if( toogleRemember.isOn ) {
 				PlayerPrefs.SetString(BAT_USR, usernameInput.text);
-				PlayerPrefs.SetString(BAT_PWD, passwordInput.text);
+				// Only the username is remembered; the password is not kept on the device.
+				PlayerPrefs.DeleteKey(BAT_PWD);
             	PlayerPrefs.Save();
 			}
 			else {

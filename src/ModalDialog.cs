@@ -61,10 +61,11 @@ public class ModalDialog : PoolMonoBehaviour
 
     private void init()
     {
-        if (!this.yesBTN.gameObject)
-            this.yesBTN.gameObject.GetComponent<Text>().text = _defaultYesTxt;
-        if (!this.noBTN.gameObject)
-            this.noBTN.gameObject.GetComponent<Text>().text = _defaultNoTxt;
+        // A reused dialog gets the prefab's labels back before a Confirm may replace them.
+        if (this.yesTXT)
+            this.yesTXT.text = _defaultYesTxt;
+        if (this.noTXT)
+            this.noTXT.text = _defaultNoTxt;
 
         closeBtn.onClick.RemoveAllListeners();
         yesBTN.onClick.RemoveAllListeners();
@@ -102,9 +103,10 @@ public class ModalDialog : PoolMonoBehaviour
 
         closeBtn.onClick.AddListener(()=> {
             this.gameObject.SetActive (false);
-            // Calling the iterator without StartCoroutine does not run its body; here only the
-            // deactivation above takes effect.
-            this.DestroySelf(0);
+            // An inactive dialog can start no coroutine, so DestroySelf's body runs here at once:
+            // listeners cleared and the dialog returned to the pool.
+            IEnumerator destroySelf = this.DestroySelf(0);
+            while (destroySelf.MoveNext()) { }
         });
 
         // Centres in screen pixels, which assumes a screen-space canvas.

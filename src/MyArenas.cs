@@ -127,8 +127,10 @@ public class MyArenas : GameMonoBehaviour {
 			// state.
 			box.myCurrentPoints  = -1;
 			box.timerVal = -1;
+			box.isWatcher = true;
 			box.playerAAvatar = null;
 			box.playerBAvatar = null;
+			box.playerCAvatar = null;
 			box.playerARemainCards = 0;
 			box.playerBRemainCards  = 0;
 			box.timedOut = false;

@@ -96,7 +96,7 @@ public class Signup : GameMonoBehaviour {
 	{
 		string strRegex = @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" +
 			@"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\" +
-			@".)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
+			@".)+))([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 		System.Text.RegularExpressions.Regex objRegex = new System.Text.RegularExpressions.Regex(strRegex);
 		if(objRegex.IsMatch(email))
 		{
@@ -108,6 +108,7 @@ public class Signup : GameMonoBehaviour {
 		enableSignUpObjects (true);
 		if (success) {
 			setResponseMessage ("Account created, Please confirm the email.");
+			if (onSignupSuccessEvent != null) onSignupSuccessEvent ();
 		} else {
 			setResponseMessage (ErrMessage);
 		}

@@ -10,8 +10,8 @@ public class SoundOption : GameMonoBehaviour {
 	// Use this for initialization
 	void Start ()
 	{
-		// The icon always starts as "on", whatever the mute state actually is.
-		setVolumeState (true);
+		// The icon starts from the sound manager's mute state.
+		setVolumeState (!_gameSndMgr.isMute ());
 		SndBtn.onClick.AddListener (setVolume);
 	}
 

@@ -20,7 +20,7 @@ public class Tables : GameMonoBehaviour {
 	public Canvas TablesCanvas;
 	public Canvas LobbyCanvas;
 	/// <summary>
-	/// Negative ids mark local tutorial and practice tables; logout leaves only positive ids.
+	/// Negative ids mark local tutorial and practice tables.
 	/// </summary>
 	public const int TABLE_TUTORIAL_ID = -999;
 	public const int TABLE_PRACTICE_ID = -998;
@@ -104,16 +104,14 @@ public class Tables : GameMonoBehaviour {
 	}
 
 	public void onLogout(){
-		emptyTablePanel ();
 		if (tablesDict != null && tablesDict.Count > 0) {
 			// The keys are copied first because leaveTable removes entries while the loop runs.
 			List<int> tableIds = new List<int>(tablesDict.Keys);
 			foreach(int tableId in tableIds){
-				if(tableId > 0){
-					leaveTable( tableId );
-				}
+				leaveTable( tableId );
 			}
 		}
+		emptyTablePanel ();
 	}
 
 	private void leaveTable(int tableId){

@@ -20,6 +20,11 @@ public class WorldJackpotWinner : GameMonoBehaviour
 
         GameEventManager.onMegajackpotWinnerResponseEvent += onWorldJackpotWinnerEvent;
     }
+    public override void Delete()
+    {
+        base.Delete();
+        GameEventManager.onMegajackpotWinnerResponseEvent -= onWorldJackpotWinnerEvent;
+    }
     private void Start()
     {
         init();

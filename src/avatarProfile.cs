@@ -52,12 +52,14 @@ public class avatarProfile : GameMonoBehaviour
 			avatarId = topPlyr.avatarId;
 			profileContainer.SetActive(true);
 			
-			// The literal text "null" counts as no URL; with neither URL nor avatar the previous
-			// image remains.
+			// The literal text "null" counts as no URL; with neither URL nor avatar the image is
+			// cleared.
 			if(topPlyr.profilePicUrl != null && topPlyr.profilePicUrl != string.Empty && topPlyr.profilePicUrl != "null"){
 				LoadImage(topPlyr.playerName, topPlyr.profilePicUrl, profileImg);
 			}else if(avatarId > 0){
 				_avatarCompanion.setAvatarProfile(profileImg, avatarId, 1);
+			}else{
+				profileImg.sprite = null;
 			}
 			if(topPlyr.position == 1){
 				avatarUpdateEvent();
@@ -116,9 +118,11 @@ public class avatarProfile : GameMonoBehaviour
 	// AVATAR
 	private void avatarUpdateEvent()
     {
-        // A zero or unset avatar id leaves the companion image unchanged.
+        // A zero or unset avatar id clears the companion image.
         if (avatarId > 0) {
 			_avatarCompanion.setAvatarCompanion(avatarImg, avatarId, 2);			
+		} else {
+			avatarImg.sprite = null;
 		}
     }
 	//============================================

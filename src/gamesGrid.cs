@@ -76,8 +76,7 @@ public class gamesGrid : GameMonoBehaviour {
 	protected  override void Awake(){
 		base.Awake();
 
-		// Subscriptions made here are removed in Delete, except onShowTableEvent, which stays
-		// subscribed.
+		// Subscriptions made here are removed in Delete.
 		GameEventManager.onGameListEvent += onGridDataEvent;
 		initGridGamesList();
 		gridRowsDict = new Dictionary<int, Transform>();
@@ -303,10 +302,11 @@ public class gamesGrid : GameMonoBehaviour {
 	
 	private void emptygridPanel(){
 		if(gridPanel != null){
-			// Rows are destroyed rather than returned to the EZ Pooling pool, even though they
-			// were spawned from it.
-			foreach (Transform child in gridPanel.transform) {
-				Destroy(child.gameObject);
+			// Rows go back to the EZ Pooling pool they were spawned from, detached first so the
+			// layout counts only the rows shown.
+			foreach (Transform child in gridPanel.transform.Cast<Transform>().ToList()) {
+				child.SetParent(null);
+				EZ_Pooling.EZ_PoolManager.Despawn(child);
 			}		
 		}
 	}
@@ -522,6 +522,7 @@ public class gamesGrid : GameMonoBehaviour {
 		GridRow.onRowClickEvent -= onRowClickEvent;
 		
 		Tables.onShowLobbyEvent -= onShowLobbyEvent;
+		Tables.onShowTableEvent -= onShowTableEvent;
 		
 		stopTimer();
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -49,8 +50,10 @@ public class hallOfFameGrid : GameMonoBehaviour {
 
 	private void emptygridPanel(){
 		if (gridPanel!=null) {
-			foreach(Transform item in gridPanel.transform) {		
-				Destroy(item.gameObject);
+			// Rows go back to their pool, detached first so the layout counts only the rows shown.
+			foreach(Transform item in gridPanel.transform.Cast<Transform>().ToList()) {		
+				item.SetParent(null);
+				EZ_Pooling.EZ_PoolManager.Despawn(item);
 			}
 		}
 	}

@@ -30,24 +30,22 @@ public class playerVsProfile : GameMonoBehaviour {
 
     public void UpdateInfo(GamePlayerMdl player, Sprite avatarSprite) {
         showContainer(true);
-        // Widgets are only rewritten for fields that changed since the last player shown. The name
-        // comparison ignores case, so a change of case alone leaves the old text.
+        // Widgets are only rewritten for fields that changed since the last player shown.
         if (prevPlayerInfo != null) {
-            if (!string.Equals(prevPlayerInfo.playerName, player.playerName, System.StringComparison.OrdinalIgnoreCase)) {
+            if (!string.Equals(prevPlayerInfo.playerName, player.playerName)) {
                 playerNameTxt.text = player.playerName;
             }
 
             if (!string.Equals(prevPlayerInfo.profilePicUrl, player.profilePicUrl)) {
-                // A null URL counts as "has picture" here, because only an empty string is tested.
-                if (player.profilePicUrl != string.Empty) {
+                // Without a picture the avatar replaces the previous player's picture, even when
+                // the avatar id is the same.
+                if (!string.IsNullOrEmpty(player.profilePicUrl)) {
                     profileImg.sprite = avatarSprite;
                 } else {
-                    if (!prevPlayerInfo.avatarId.Equals(player.avatarId)) {
-                        if (player.avatarId > 0) {
-                            _avatarCompanion.setAvatarProfile(profileImg, player.avatarId, 1);
-                        } else {
-                            profileImg.sprite = null;
-                        }
+                    if (player.avatarId > 0) {
+                        _avatarCompanion.setAvatarProfile(profileImg, player.avatarId, 1);
+                    } else {
+                        profileImg.sprite = null;
                     }
                 }
             } else {

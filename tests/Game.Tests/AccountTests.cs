@@ -15,12 +15,12 @@ namespace Game.Tests
                 h.WaitFor("Main", "Connecting", shown: false);
                 h.Do("click " + FORM + "/signupBtn");
                 h.Do("type " + FORM + "/Signup/usernameInput bea");
-                h.Do("type " + FORM + "/Signup/emailInput bea@example.com");
+                h.Do("type " + FORM + "/Signup/emailInput bea@example.travel");
                 h.Do("type " + FORM + "/Signup/passwordInput pw1");
                 h.Do("type " + FORM + "/Signup/confirmPasswordInput pw1");
                 h.Do("click " + FORM + "/Signup/signupBtn");
                 h.WaitFor(FORM + "/Signup", "Account created, Please confirm the email.");
-                Assert.Equal("bea@example.com", h.Server.Accounts.ByName("bea").Email);
+                Assert.Equal("bea@example.travel", h.Server.Accounts.ByName("bea").Email);
 
                 h.Do("type " + FORM + "/Signup/emailInput other@example.com");
                 h.Do("type " + FORM + "/Signup/passwordInput pw1");
@@ -137,16 +137,19 @@ namespace Game.Tests
         {
             using (Harness h = new Harness())
             {
-                h.Server.Accounts.Add("fay", "fay@example.com", "pw");
+                h.Server.Accounts.Add("fay", "fay@example.com", "pass-fay");
                 h.WaitFor("Main", "Connecting", shown: false);
                 h.Do("toggle " + FORM + "/toogleRemember");
-                h.Login("fay", "pw");
+                h.Login("fay", "pass-fay");
                 h.Restart();
                 string form = h.WaitFor("Main", "Connecting", shown: false);
                 Assert.Contains("usernameInput [input \"fay\"]", form);
+                Assert.Contains("passwordInput [input \"\"]", form);
                 Assert.Contains("toogleRemember [toggle on]", form);
+                Assert.DoesNotContain("pass-fay", System.IO.File.ReadAllText(UnityEngine.PlayerPrefs.FilePath));
 
                 h.Do("toggle " + FORM + "/toogleRemember");
+                h.Do("type " + FORM + "/passwordInput pass-fay");
                 h.Do("click " + FORM + "/loginBtn");
                 h.WaitFor("Lobby/Header", "fay");
                 h.Restart();
