@@ -95,7 +95,9 @@ public class Card : GameMonoBehaviour {
 			}
 
 
-			_cardMdl.cardId=value;
+			// A new model each time, so a pooled card shown again leaves the model that a
+			// selection or a meld still holds as it was.
+			_cardMdl=new CardMdl(value);
 	
 			if(_cardMdl.facedown==false){
 				_cardImg.sprite=getCardSprite(value);
@@ -137,12 +139,16 @@ public class Card : GameMonoBehaviour {
 
 		set{
 			isInteractive=false;
+			// A card made interactive again, as a pooled card is, starts unselected with one
+			// Button and one listener.
+			_selected=false;
 			if (value) {
 				isInteractive=true;
 
-				// Adds a new Button each time true is set; setting true twice stacks listeners and
-				// components.
-				gameObject.AddComponent<Button>();
+				if(gameObject.GetComponent<Button>()==null){
+					gameObject.AddComponent<Button>();
+				}
+				gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
 				gameObject.GetComponent<Button>().onClick.AddListener ( () => {
 					
 					if(_selected==false){
@@ -164,7 +170,7 @@ public class Card : GameMonoBehaviour {
 
 
 
-			}else{
+			}else if(gameObject.GetComponent<Button>()!=null){
 				gameObject.GetComponent<Button>().onClick.RemoveAllListeners();
 				Destroy(gameObject.GetComponent<Button>());
 			}
@@ -177,9 +183,10 @@ public class Card : GameMonoBehaviour {
 		}
 		set{
 			_selected=value;
-			// On an interactive card this runs the click handler, which flips _selected again, so
-			// the value just set is inverted and the event fires.
+			// On an interactive card the click handler flips _selected to the value set, lifts or
+			// lowers the card and fires the event.
 			if(isInteractive){
+				_selected=!value;
 				gameObject.GetComponent<Button>().onClick.Invoke();
 			}
 		}

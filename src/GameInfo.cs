@@ -105,7 +105,7 @@ public class GameInfo : GameMonoBehaviour
 	void initDumpcards ()
 	{
 		// Keeps the container's current x and z and only moves it up to the hidden y.
-		Vector3 posOffset = (_dumpedCardsContainer.transform.position - _dumpedCardsContainer.transform.localPosition);
+		Vector3 posOffset = _dumpedCardsContainer.transform.localPosition;
 
 		_dumpedCardsContainer.transform.localPosition = new Vector3 (posOffset.x, _dumpContainerHidePosY, posOffset.z);
 
@@ -132,13 +132,13 @@ public class GameInfo : GameMonoBehaviour
 
 	/// <summary>
 	/// Hides every slot first so cards from a longer earlier pile do not linger; assumes
-	/// dumpedCards.Count never exceeds _dumpedCards.Length.
+	/// dumpedCards.Count never exceeds _dumpedCards.Length. No list shows an empty pile.
 	/// </summary>
 	void updateDumpedCards (List<CardMdl> dumpedCards)
 	{
 		hideAllDumpCards ();
 
-		int cardCount = dumpedCards.Count;
+		int cardCount = (dumpedCards != null) ? dumpedCards.Count : 0;
 
 		for (int i = 0; i < cardCount; i++) {
 			CardMdl dc = dumpedCards [i];
@@ -200,6 +200,8 @@ public class GameInfo : GameMonoBehaviour
 		_gameBonus.sprite = (gmMdl.gameInfo.bonusCard == "A") ? _infoSprites [GAME_BONUS_ACE] : _infoSprites [GAME_BONUS_KING];
 
 		if (gmMdl.lastMove != null) {
+			// A discard still flying gives way to this newer state.
+			StopCoroutine ("setLastDumpCard");
 			// For non-discard moves the top card is the last entry in the pile, or blank when the
 			// pile is empty.
 			if (gmMdl.lastMove.moveType != "dump") {
@@ -207,7 +209,7 @@ public class GameInfo : GameMonoBehaviour
 			} else {
 				// For a discard the top card changes only after the flying card lands, 0.3 + 1 =
 				// 1.3 seconds later.
-				StartCoroutine (setLastDumpCard (gmMdl.gameInfo.deckInfo.dumped_card));
+				StartCoroutine ("setLastDumpCard", gmMdl.gameInfo.deckInfo.dumped_card);
 			}
 		}
 

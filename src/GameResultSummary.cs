@@ -336,8 +336,10 @@ public class GameResultSummary : GameMonoBehaviour
 
 	public void resetHandPanel ()
 	{
-		foreach (Transform child in handPanel.transform) {
-			Destroy (child.gameObject);
+		// Cards go back to their pool, detached first so the panel holds only the cards shown.
+		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList()) {
+			child.SetParent (null);
+			EZ_PoolManager.Despawn (child);
 		}
 	}
 

@@ -67,8 +67,8 @@ public class Melder : Singleton<Melder> {
 
             if (hnd != null && hnd.cards != null && hnd.cards.Count == 4 && this.isOneOfAKind(hnd) && tongits_hand != null && tongits_hand.cards != null && tongits_hand.cards.Count >= 4 && pickFromDeck) {
                 isSecretLaro = true;
-                foreach (var item in tongits_hand.cards) {
-                    if (tongits_hand.cards.Contains(item) != true) {
+                foreach (var item in hnd.cards) {
+                    if (tongits_hand.cards.Exists(x => x.cardId == item.cardId) != true) {
                         isSecretLaro = false;
                         break;
                     }

@@ -56,6 +56,7 @@ public class PlayerInfo : GameMonoBehaviour {
 
 	public string currentProfilePicUrl { get; private set; }
 	private int currentAvatarId = -1;
+	private Image currentAvatarImg;
 	public playerHitAnim _playerHitAnim;
 
 	/// <summary>
@@ -212,10 +213,10 @@ public class PlayerInfo : GameMonoBehaviour {
 
 	private void setAvatarCompanion(int avatarId, Image img) {
 		if (avatarId > 0) {
-			// Skips the avatar call when the id has not changed, even if the target image differs
-			// from last time.
-			if (!currentAvatarId.Equals(avatarId)) {
+			// Skips the avatar call only when the id and the target image are as last time.
+			if (!currentAvatarId.Equals(avatarId) || currentAvatarImg != img) {
 				this.currentAvatarId = avatarId;
+				this.currentAvatarImg = img;
 				this._avatarCompanion.setAvatarProfile(img, avatarId, 1);
 			}
 		}
@@ -250,6 +251,8 @@ public class PlayerInfo : GameMonoBehaviour {
 	/// display at 23.
 	/// </summary>
 	public void playerTurn(bool myturn, int elapsedtime) {
+		// A countdown still running from an earlier turn stops here.
+		StopCoroutine("onTick");
 		if (myturn) {
 			timerCountdown = 35;
 			timerContainer.SetActive(true);
@@ -258,8 +261,7 @@ public class PlayerInfo : GameMonoBehaviour {
 				timerCountdown -= elapsedtime;
 			}
 
-            // Started by name; not stopped when the turn passes, so a running countdown keeps
-            // going until it drops below zero.
+            // Started by name, so the next call stops it.
             StartCoroutine("onTick");
 
 			iTween.ScaleFrom(timerContainer, iTween.Hash("time", 0.5f, "islocal", true, "x", 1.5f, "y", 0.1f));

@@ -83,6 +83,8 @@ public class PotController : GameMonoBehaviour {
 	/// </summary>
 	public void UpdateInfo(GameMdl gm) {
         this.init();
+        // A main pot still waiting from an earlier ante-over gives way to this newer state.
+        StopAllCoroutines();
 
 		this._gm = gm;
 
@@ -101,6 +103,7 @@ public class PotController : GameMonoBehaviour {
                 // once.
                 if (!gm.anteOver)
                 {
+                    this.potMain.GetComponent<CanvasGroup>().alpha = 1f;
                     this.potMainScript.amount = gmPots[POT_MAIN];
                 }
                 else {

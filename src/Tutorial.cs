@@ -195,7 +195,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         lmove.moveType = "pick";
                         lmove.picked_from = 0;
-                        lmove.picked_card = "2D";
+                        lmove.picked_card = "7H";
 
                             GameNextMoveMdl _dump = this.getDefaultNextMoveMdl("dump");
                             data.nextMoves.Add(_dump.moveType, _dump);
@@ -304,7 +304,7 @@ public class Tutorial : Singleton<Tutorial> {
                         ws.ttl_lose_amt = 0;
                         WinSummaryMdl ws0 = new WinSummaryMdl();
                         ws0.playerName = defaultOpponentName + "1";
-                        ws0.tongitsPoints = 68;
+                        ws0.tongitsPoints = 67;
                         ws0.ttl_lose_amt = 0;
                         wlist.Add(ws);
                         wlist.Add(ws0);

@@ -28,6 +28,7 @@ public class chat : GameMonoBehaviour {
     public UnityAction<string> sendMessageCallback;
 
     private List<string> messagesList = new List<string>();
+    private Dictionary<GameObject, Coroutine> bubbleClosers = new Dictionary<GameObject, Coroutine>();
 
 	void Start () {
 	}
@@ -86,9 +87,9 @@ public class chat : GameMonoBehaviour {
 
         _gameSndMgr.PlayFx(7, 0f);
 
-		// Each bubble hides 3 s after it is shown; an earlier coroutine for the same bubble still
-		// runs, so a newer message may be hidden early.
-		StartCoroutine(CloseBubble(chatBubble));
+		// Each bubble hides 3 s after its latest message; the wait for an earlier one stops.
+		if (bubbleClosers.ContainsKey(chatBubble)) StopCoroutine(bubbleClosers[chatBubble]);
+		bubbleClosers[chatBubble] = StartCoroutine(CloseBubble(chatBubble));
     }
 
 	private IEnumerator CloseBubble (GameObject chatBubble) {

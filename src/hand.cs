@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using EZ_Pooling;
@@ -200,17 +201,11 @@ public class hand : GameMonoBehaviour
 
 	private void emptygridPanel()
 	{
-		foreach (Transform child in handPanel.transform)
+		// Cards go back to their pool, detached first so the panel holds only the cards shown.
+		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList())
 		{
-			if (isPlayingHand)
-			{
-				EZ_PoolManager.Despawn(_card);
-			}
-			else
-			{
-				EZ_PoolManager.Despawn(_cardSmall);
-			}
-			Destroy(child.gameObject);
+			child.SetParent(null);
+			EZ_PoolManager.Despawn(child);
 		}
 	}
 

@@ -153,9 +153,9 @@ public class loadChips : GameMonoBehaviour
 		{
 			int minBatch = 0;
 			int maxBatch = 0;
-			// With creditsToPlay not below balance, both bounds stay 0 and OK is hidden. E.g.
+			// With creditsToPlay above balance, both bounds stay 0 and OK is hidden. E.g.
 			// balance 250 at 20 each gives floor 12, capped to 10.
-			if (_gm.gameInfo.creditsToPlay < _accProfile.balance)
+			if (_gm.gameInfo.creditsToPlay <= _accProfile.balance)
 			{
 				minBatch = 1;
 				double c = Math.Floor(_accProfile.balance / _gm.gameInfo.creditsToPlay);

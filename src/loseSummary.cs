@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -156,9 +157,11 @@ public class loseSummary : GameMonoBehaviour
 
 	private void emptyHandCards()
 	{
-		foreach (Transform child in handPanel.transform)
+		// Cards go back to their pool, detached first so the panel holds only the cards shown.
+		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList())
 		{
-			Destroy(child.gameObject);
+			child.SetParent(null);
+			EZ_PoolManager.Despawn(child);
 		}
 	}
 

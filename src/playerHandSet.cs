@@ -158,11 +158,12 @@ public class playerHandSet : GameMonoBehaviour {
     }
 
     private void emptyHandsPanel() {
-            foreach (Transform child in meldsPanel.transform) {
-                // The click callback is cleared first so a destroyed card group cannot raise
-                // clicks into this set.
+            foreach (Transform child in meldsPanel.transform.Cast<Transform>().ToList()) {
+                // The click callback is cleared first so a pooled card group cannot raise clicks
+                // into this set.
                 child.gameObject.GetComponent<hand>().onHandClickEvent = null;
-                Destroy(child.gameObject);
+                child.SetParent(null);
+                EZ_PoolManager.Despawn(child);
             }
     }
 
@@ -184,6 +185,9 @@ public class playerHandSet : GameMonoBehaviour {
         _meldedHandList.Clear();
         _connectHandList.Clear();
         emptyHandsPanel();
+        // The next update rebuilds the groups, whatever its hand string.
+        handStr = string.Empty;
+        _handgmObjDict.Clear();
     }
 
     private void setHand(TongitsHandMdl handMdl, Dictionary<string, CardMdl> connectsDict, bool isNewHand) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 using UnityEngine.UI;
 using EZ_Pooling;
 
@@ -16,8 +17,10 @@ public class strategyArea : GameMonoBehaviour {
 
     public void emptyStrategyArea(){
         if(strategyGrid.transform.childCount>0){
-            foreach(Transform child in strategyGrid.transform){
-                Destroy(child.gameObject);
+            // Groups go back to their pool, detached first so the layout counts only the groups shown.
+            foreach(Transform child in strategyGrid.transform.Cast<Transform>().ToList()){
+                child.SetParent(null);
+                EZ_PoolManager.Despawn(child);
             }
         }
     }

@@ -344,8 +344,8 @@ public class table : GameMonoBehaviour
             case (int)TongitsDictionary.ActionType.DUMP:
 
                 // Dumping is allowed directly unless the last pick came from the dump pile; then
-                // that card must already sit in a meld. A null lastMove also reaches that branch.
-                if (this._gm.lastMove != null && this._gm.lastMove.picked_from != (int)TongitsDictionary.PiledFrom.DumpPile)
+                // that card must already sit in a meld.
+                if (this._gm.lastMove == null || this._gm.lastMove.picked_from != (int)TongitsDictionary.PiledFrom.DumpPile)
                 {
                     moveActGroup = TongitsDictionary.ActionGroup.DUMP;
                 }
@@ -598,6 +598,12 @@ public class table : GameMonoBehaviour
     /// </summary>
     public void onLeaveTable()
     {
+        // Before the first update there is no table to tell; the view only resets.
+        if (this._gm == null)
+        {
+            this.initialize();
+            return;
+        }
         SendCommand sc = new SendCommand();
         sc.commandProperty = 07;
         sc.moveAmt = 0;

@@ -42,6 +42,11 @@ namespace Game.Tests
             Assert.True(melder.validDumpCardMeld(new CardMdl("9D"), new List<CardMdl> { new CardMdl("9D") }, sets));
             Assert.False(melder.validDumpCardMeld(new CardMdl("9D"), new List<CardMdl> { new CardMdl("2C") }, sets));
 
+            GameMdl mine = new GameMdl();
+            mine.processData("id=1,tp=1,pl-dtls=1|300|10|Me|0|0|16-QC'QD'QH'QS'2C|3,l-mv=1|Me|pick|deck-__");
+            Assert.True(melder.isSecret(mine, Hand("QC QD QH QS")));
+            Assert.False(melder.isSecret(mine, Hand("KC KD KH KS")));
+
             TongitsHandsMdl table = new TongitsHandsMdl();
             table.processData("34-KC'KD'KH:66-8S'9S'TS");
             Assert.Single(melder.connectHandList(Hand("KS"), table));
