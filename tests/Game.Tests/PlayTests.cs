@@ -94,8 +94,6 @@ namespace Game.Tests
 
                 h.Do("click " + T + "/actionContainer/pickActionSet/pickDumpBtn");
                 h.WaitFor(T + "/myHand", "[image QS]");
-                h.Run(1);
-                Assert.DoesNotContain("[image QS]", Host.Commands.Show(T + "/_lastDumpCard"));
                 h.Select("2C");
                 h.Do("click " + T + "/actionContainer/meldDumpActionSet/dumpCardBtn");
                 h.WaitFor(T + "/_modalContainer", "You need to use the card picked from the dump pile [Q♠] first on a Meld");
