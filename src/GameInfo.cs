@@ -226,7 +226,7 @@ public class GameInfo : GameMonoBehaviour
 
 		if (lmv != null) {
 			if (lmv.moveType == "pick") {
-				_gameSndMgr.PlayFx (1);
+				_gameSndMgr.PlayFx (GameSoundManager.FX_CARD_SLIDE);
 				// picked_from 0 is the deck, shown face down; 1 is the discard pile, shown face
 				// up.
 				if (lmv.picked_from == 0) {
@@ -244,7 +244,7 @@ public class GameInfo : GameMonoBehaviour
 					dealCardAnimationTime, "islocal", true, 
 					"oncomplete", "initDeckPickCard", "oncompletetarget", gameObject, "delay", dealCardAnimationDelay));
 			} else if (lmv.moveType == "dump") {
-				_gameSndMgr.PlayFx (1);
+				_gameSndMgr.PlayFx (GameSoundManager.FX_CARD_SLIDE);
 				_gameCard.transform.localPosition = PLAYER_CARD_POS [lmv.position];
 				_gameCard.setCard = lmv.dump_card;
 				_gameCard.gameObject.SetActive (true);

@@ -305,7 +305,7 @@ public class GameResultSummary : GameMonoBehaviour
 
 
 		if (gmRst.winnerPosition.Equals (gm.tp)) {
-			_gameSndMgr.PlayFx (3);
+			_gameSndMgr.PlayFx (GameSoundManager.FX_CONGRATULATION);
 			youWinContainer.SetActive (true);
 			iTween.MoveFrom (youWin_youImg.gameObject, iTween.Hash ("time"
 				, .5f, "islocal", true, "delay", startDelayMsg, "x", -1000, "easetype", iTween.EaseType.easeOutBack)); 
@@ -321,7 +321,7 @@ public class GameResultSummary : GameMonoBehaviour
 				})
 			                     );
 			if (thisPlayerIndex >= 0) {
-				_gameSndMgr.PlayFx (5);
+				_gameSndMgr.PlayFx (GameSoundManager.FX_YOU_LOSE);
 				youLoseContainer.SetActive (true);
 				iTween.MoveFrom (youLose_youImg.gameObject, iTween.Hash ("time", .5f, "islocal", true, "delay", startDelayMsg, "y", 600, "easetype", iTween.EaseType.easeOutBounce));
 				iTween.MoveFrom (youLose_LoseImg.gameObject, iTween.Hash ("time", .5f, "islocal", true, "delay", startDelayMsg + .20f, "y", 600, "easetype", iTween.EaseType.easeOutBounce));

@@ -27,24 +27,24 @@ public class GameSounds : GameMonoBehaviour {
 		// List order does not matter; each clip is found by GameSoundId, and the ids 1 to 18 must
 		// stay unique. A missing resource gives a null AudioClip with no error.
 		Fxs = new List<SoundClip>{
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "cardSlide6"), GameSoundId = 1 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "handleCoins2"), GameSoundId = 6 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "congratulations"), GameSoundId = 3 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "time_over"), GameSoundId = 4 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "you_lose"), GameSoundId = 5 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "ChatMessage"), GameSoundId = 7 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "beltHandle1"), GameSoundId = 2 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Beep1"), GameSoundId = 11 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "chipLay1"), GameSoundId = 12 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "go"), GameSoundId = 8 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "hurry_up"), GameSoundId = 9 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "ready"), GameSoundId = 10 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "switch12"), GameSoundId = 13 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "click4"), GameSoundId = 14 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "bookOpen"), GameSoundId = 15 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Beep11"), GameSoundId = 16 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "handleCoins"), GameSoundId = 17 },
-			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Impact3"), GameSoundId = 18 }
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "cardSlide6"), GameSoundId = GameSoundManager.FX_CARD_SLIDE },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "handleCoins2"), GameSoundId = GameSoundManager.FX_ADD_CHIPS },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "congratulations"), GameSoundId = GameSoundManager.FX_CONGRATULATION },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "time_over"), GameSoundId = GameSoundManager.FX_TIMES_OUT },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "you_lose"), GameSoundId = GameSoundManager.FX_YOU_LOSE },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "ChatMessage"), GameSoundId = GameSoundManager.FX_CHAT_ARRIVED },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "beltHandle1"), GameSoundId = GameSoundManager.FX_ANTE },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Beep1"), GameSoundId = GameSoundManager.FX_BEEP },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "chipLay1"), GameSoundId = GameSoundManager.FX_TABLE_ACTION_CLICK },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "go"), GameSoundId = GameSoundManager.FX_GO },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "hurry_up"), GameSoundId = GameSoundManager.FX_HURRY },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "ready"), GameSoundId = GameSoundManager.FX_READY },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "switch12"), GameSoundId = GameSoundManager.FX_LOBBY_CLICK },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "click4"), GameSoundId = GameSoundManager.FX_LOBBY_CLICK2 },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "bookOpen"), GameSoundId = GameSoundManager.FX_TABLE_PLAYER_JOINED },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Beep11"), GameSoundId = GameSoundManager.FX_TABLE_PLAYER_TURN },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "handleCoins"), GameSoundId = GameSoundManager.FX_TABLE_POT },
+			new SoundClip { AudioClip = Resources.Load<AudioClip> (FXS_PATH + "Impact3"), GameSoundId = GameSoundManager.FX_PLAYER_HIT }
 			
 		};
 	}

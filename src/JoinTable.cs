@@ -81,7 +81,7 @@ public class JoinTable : GameMonoBehaviour
 	}
 
 	private void requestJoinTable (int seatId){
-		_gameSndMgr.PlayFx (12);
+		_gameSndMgr.PlayFx (GameSoundManager.FX_TABLE_ACTION_CLICK);
 		// Joins only with a positive table id or the special value -999.
 		if (tableId > 0 || tableId == -999) {	//firstbase check
             if (onJoinEvent != null) {

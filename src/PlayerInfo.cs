@@ -290,12 +290,12 @@ public class PlayerInfo : GameMonoBehaviour {
 					if (_timesAlertCallback != null)
 						this._timesAlertCallback();
 				} else if (timerCountdown.Equals(8)) {
-					this._gameSndMgr.PlayFx(9, 0f);
+					this._gameSndMgr.PlayFx(GameSoundManager.FX_HURRY, 0f);
 				}
 
 				// Every second from 5 down to 0 plays a tick sound.
 				if (timerCountdown <= 5 && timerCountdown >= 0) {
-					this._gameSndMgr.PlayFx(11, 0f);
+					this._gameSndMgr.PlayFx(GameSoundManager.FX_BEEP, 0f);
 				}
 			}
 
@@ -311,7 +311,7 @@ public class PlayerInfo : GameMonoBehaviour {
             timeRemains = -1;
             timerContainer.SetActive(false);
 			if (this.myPlayPosition) {
-				this._gameSndMgr.PlayFx(4, 0f);
+				this._gameSndMgr.PlayFx(GameSoundManager.FX_TIMES_OUT, 0f);
 				if (_timesUpCallback != null)
 					this._timesUpCallback();
 			}

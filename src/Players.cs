@@ -121,7 +121,7 @@ public class Players : GameMonoBehaviour {
 		bool myPos = false;
 
         if (gm.lastMove != null && gm.lastMove.moveType.Equals("join")) {
-			this._gameSndMgr.PlayFx(15, 0f);
+			this._gameSndMgr.PlayFx(GameSoundManager.FX_TABLE_PLAYER_JOINED, 0f);
         }
 
 		foreach (int idx in gm.players.Keys) {
@@ -131,7 +131,7 @@ public class Players : GameMonoBehaviour {
                 // the next move type is neither 0 nor 3.
                 if (!gm.nextMoveType.Equals(3)) {
                     if (!gm.nextMoveType.Equals(0) && gm.nextMovePos == idx) {
-                        this._gameSndMgr.PlayFx(16, 0f);
+                        this._gameSndMgr.PlayFx(GameSoundManager.FX_TABLE_PLAYER_TURN, 0f);
 					}
 				}
 			}

@@ -85,7 +85,7 @@ public class chat : GameMonoBehaviour {
 
 		logMessage(username, message);
 
-        _gameSndMgr.PlayFx(7, 0f);
+        _gameSndMgr.PlayFx(GameSoundManager.FX_CHAT_ARRIVED, 0f);
 
 		// Each bubble hides 3 s after its latest message; the wait for an earlier one stops.
 		if (bubbleClosers.ContainsKey(chatBubble)) StopCoroutine(bubbleClosers[chatBubble]);

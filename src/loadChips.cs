@@ -119,7 +119,7 @@ public class loadChips : GameMonoBehaviour
 
 	protected void onLoadChipsAccept()
 	{
-		_gameSndMgr.PlayFx(6, 0f);
+		_gameSndMgr.PlayFx(GameSoundManager.FX_ADD_CHIPS, 0f);
 		// Only seats 0 to 2 are accepted; any other seat just closes the dialog.
 		if (seatPosistion >= 0 && seatPosistion <= 2)
 		{

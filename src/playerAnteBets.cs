@@ -96,7 +96,7 @@ public class playerAnteBets : GameMonoBehaviour
 
 	private void showPlayerAnte(int playerPos)
 	{
-		_gameSndMgr.PlayFx (2, 0f);
+		_gameSndMgr.PlayFx (GameSoundManager.FX_ANTE, 0f);
 		switch (playerPos)
 		{
 		case 0:
@@ -188,7 +188,7 @@ public class playerAnteBets : GameMonoBehaviour
 			// Collection starts after COLLECT_ANTE_TIME, matching the sound delay.
 			if (gm.anteOver)
 			{
-				_gameSndMgr.PlayFx (17, COLLECT_ANTE_TIME);
+				_gameSndMgr.PlayFx (GameSoundManager.FX_TABLE_POT, COLLECT_ANTE_TIME);
 				collectAnte(gm);
 			}
 		}
@@ -243,7 +243,7 @@ public class playerAnteBets : GameMonoBehaviour
 			            		"oncomplete", "resetAntePosition", "oncompletetarget", this.gameObject, "oncompleteparams", 1));
 			break;
 		}
-		_gameSndMgr.PlayFx (17, COLLECT_ANTE_TIME);
+		_gameSndMgr.PlayFx (GameSoundManager.FX_TABLE_POT, COLLECT_ANTE_TIME);
 	}
 
 	public override void Delete()

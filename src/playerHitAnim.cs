@@ -12,7 +12,7 @@ public class playerHitAnim : GameMonoBehaviour {
         // The "hit" integer parameter drives the animator: 1 starts the animation and hitComplete
         // resets it to 0.
         anim.SetInteger("hit", 1);
-        _gameSndMgr.PlayFx(18, 0f);
+        _gameSndMgr.PlayFx(GameSoundManager.FX_PLAYER_HIT, 0f);
     }
     /// <summary>
     /// Resets the trigger so a later hit() call can play the animation again.

@@ -27,8 +27,8 @@ public class playersVs : GameMonoBehaviour {
     /// </summary>
     public void UpdateInfo(GameMdl gm, Dictionary<int, Sprite> avatarSpritesDict) {
         playerVsContainer.SetActive(true);
-        _gameSndMgr.PlayFx(10, .3f);
-        _gameSndMgr.PlayFx(8, .9f);
+        _gameSndMgr.PlayFx(GameSoundManager.FX_READY, .3f);
+        _gameSndMgr.PlayFx(GameSoundManager.FX_GO, .9f);
         _playerVsTopScript.Init();
         _playerVsLeftScript.Init();
         _playerVsRightScript.Init();

@@ -186,7 +186,7 @@ public class profile : GameMonoBehaviour {
 		
 		// Shows the bonus amount in the pot, slides it up to local y 80, then grows it to 1.8x
 		// after the move ends.
-		_gameSndMgr.PlayFx (6, 0f);
+		_gameSndMgr.PlayFx (GameSoundManager.FX_ADD_CHIPS, 0f);
 		double _add = _accProfile.dailyBonus.dailyBonus;
 		BonusPot.SetActive (true);
 		BonusPotScript.amount = _add;

@@ -31,12 +31,12 @@ public class quickplay : GameMonoBehaviour {
 		});
 
 		quickplayBtn.onClick.AddListener (() => {
-            _gameSndMgr.PlayFx(13, 0f);
+            _gameSndMgr.PlayFx(GameSoundManager.FX_LOBBY_CLICK, 0f);
 			quickplayContainer.SetActive(true);
 		});
 		
 		lowBtn.onClick.AddListener(() => {
-            _gameSndMgr.PlayFx(14, 0f);
+            _gameSndMgr.PlayFx(GameSoundManager.FX_LOBBY_CLICK2, 0f);
 
 			_tableManager.requestQuickplayTable(QUICKPLAY_LEVEL_LOW);
 			// Reuses the close button's listener so every way of leaving the panel hides it the
@@ -45,14 +45,14 @@ public class quickplay : GameMonoBehaviour {
 		});
 		
 		mediumBtn.onClick.AddListener(() => {
-            _gameSndMgr.PlayFx(14, 0f);
+            _gameSndMgr.PlayFx(GameSoundManager.FX_LOBBY_CLICK2, 0f);
 
             _tableManager.requestQuickplayTable(QUICKPLAY_LEVEL_MEDIUM);
 			closeBtn.onClick.Invoke();
 		});
 		
 		highBtn.onClick.AddListener(() => {
-            _gameSndMgr.PlayFx(14, 0f);
+            _gameSndMgr.PlayFx(GameSoundManager.FX_LOBBY_CLICK2, 0f);
 
             _tableManager.requestQuickplayTable(QUICKPLAY_LEVEL_HIGH);
 			closeBtn.onClick.Invoke();

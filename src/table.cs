@@ -320,7 +320,7 @@ public class table : GameMonoBehaviour
     #region SEND_CLIENT_TABLE_ACTION
     private void processMoveAction(int moveId)
     {
-        this._gameSndMgr.PlayFx(12, 0f);
+        this._gameSndMgr.PlayFx(GameSoundManager.FX_TABLE_ACTION_CLICK, 0f);
 
         string moveActGroup = string.Empty;
         int moveTongitsAct = 0;
