@@ -44,9 +44,9 @@ public class ArenaInfoBox : MonoBehaviour
     void Awake()
     {
         gameObject.GetComponent<Button>().onClick.AddListener(() => {
-            // Only positive ids or the two reserved values -999 and -998 raise the event, so zero
-            // or other negative ids leave the card inert.
-            if(onShowTableEvent != null && (_tableId > 0 || (_tableId == -999 || _tableId == -998)))
+            // Only positive ids or the tutorial and practice ids raise the event, so zero or other
+            // negative ids leave the card inert.
+            if(onShowTableEvent != null && (_tableId > 0 || (_tableId == Tables.TABLE_TUTORIAL_ID || _tableId == Tables.TABLE_PRACTICE_ID)))
             {
                 onShowTableEvent(_tableId);
             }

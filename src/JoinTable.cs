@@ -82,8 +82,8 @@ public class JoinTable : GameMonoBehaviour
 
 	private void requestJoinTable (int seatId){
 		_gameSndMgr.PlayFx (GameSoundManager.FX_TABLE_ACTION_CLICK);
-		// Joins only with a positive table id or the special value -999.
-		if (tableId > 0 || tableId == -999) {	//firstbase check
+		// Joins only with a positive table id or the tutorial's.
+		if (tableId > 0 || tableId == Tables.TABLE_TUTORIAL_ID) {	//firstbase check
             if (onJoinEvent != null) {
                 onJoinEvent(seatId);
             }

@@ -99,12 +99,12 @@ public class Lobby : GameMonoBehaviour
 		// Only these three request types show a dialog; any other failure stays silent.
 		switch (resp.commandProperty)
 		{
-			case 6:
+			case ConstantUtils.CMD_JOIN_TABLE:
 				titleMsg = "Battle Arena";
 				needToShow = true;
 				break;
 
-			case 18:
+			case ConstantUtils.CMD_JOIN_TABLE_PRIVATE:
 				titleMsg = "Tourny Arena";
 				needToShow = true;
 				break;
@@ -120,12 +120,12 @@ public class Lobby : GameMonoBehaviour
 			// For an unlisted code the dialog shows the title with an empty message.
 			switch (commandResp)
 			{
-				case 0:
+				case ConstantUtils.CMDRST_FAILED:
 				case 16:
 					msg = "Sorry, the arena requested is unavailable. :(";
 					break;
 
-				case 15:
+				case (int)ClientRespCodes.INSUFICIENT_BALANCE:
 					msg = "Sorry, your balance is not enough for this action.";
 					break;
 			}

@@ -78,7 +78,7 @@ public class Main : GameMonoBehaviour
         connectObj.SetActive(true);
         //change message to loading
         connectObj.transform.Find("GifBg").Find("ConnectingTxt").GetComponent<Text>().text = "Loading...";
-        SceneManager.LoadScene(1);
+        SceneManager.LoadScene(GameScenes.SCN_LOBBY);
     }
 
 }

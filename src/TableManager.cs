@@ -234,15 +234,15 @@ public class TableManager: Singleton<TableManager> {
 	private void SendTableResponse(TableResponses tblResp) {
 	
 
-		if (tblResp.cmdResult == 1) {
+		if (tblResp.cmdResult == ConstantUtils.CMDRST_OK) {
 			// ***********chat message
 			if (onTableResponseMessage != null && tblResp.GameMessage != null) {
 				onTableResponseMessage(tblResp.gm.tableId, tblResp.GameMessage);
 			} else if (onTableResponseEvent!=null && tblResp.gm!=null) {
 			
-				// Besides real ids above 0, the special ids -999 and -998 also pass through; other
+				// Besides real ids above 0, the tutorial and practice ids also pass through; other
 				// ids of 0 or below are dropped.
-				if (tblResp.gm.tableId > 0 || tblResp.gm.tableId == -999  || tblResp.gm.tableId == -998)   {
+				if (tblResp.gm.tableId > 0 || tblResp.gm.tableId == Tables.TABLE_TUTORIAL_ID  || tblResp.gm.tableId == Tables.TABLE_PRACTICE_ID)   {
 					onTableResponseEvent(tblResp.gm.tableId, tblResp.gm, tblResp.cmdProperty);
 				} 
 			}
@@ -256,7 +256,7 @@ public class TableManager: Singleton<TableManager> {
 		bool validity = true;
 		
 		
-		if (resp.commandRst == 1) {
+		if (resp.commandRst == ConstantUtils.CMDRST_OK) {
 			
 			if (resp.gameMdlProperty.lastMove!=null && resp.gameMdlProperty.lastMove.moveType == "leave" && Singleton<AccountProfile>.Instance.logged && 
 			    String.Equals(Singleton<AccountProfile>.Instance.username, resp.gameMdlProperty.lastMove.playerName, StringComparison.OrdinalIgnoreCase) ) {
@@ -280,7 +280,7 @@ public class TableManager: Singleton<TableManager> {
 			}
 		} else if (this._gamesDict.Count < MAX_TABLES) {
 			SendCommand cmd = new SendCommand();
-			cmd.commandProperty = 6;
+			cmd.commandProperty = ConstantUtils.CMD_JOIN_TABLE;
 			cmd.tableId = tableId;
 			Singleton<GameEventManager>.Instance.SendClientCommand(cmd);
 		} else if (onMaxTablesEvent!=null) {

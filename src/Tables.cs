@@ -64,8 +64,8 @@ public class Tables : GameMonoBehaviour {
 			tableInst.GetComponent<table>().initialize();
 		}
 
-		// Command value 6 also brings the table to the front.
-		if (cmdProperty == 6) {
+		// The watch answer also brings the table to the front.
+		if (cmdProperty == ConstantUtils.CMD_JOIN_TABLE) {
 			showTable (tableId);
 		}
 

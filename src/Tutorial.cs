@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class Tutorial : Singleton<Tutorial> {
     private List<ResponseCommand> _responseList;
     private List<string> _hintStepList;
-    private int tableId = -999;
+    private int tableId = Tables.TABLE_TUTORIAL_ID;
     private int tutTp = 2;
     private int curStep ;
 

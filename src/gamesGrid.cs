@@ -354,7 +354,7 @@ public class gamesGrid : GameMonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Rebuilds the grid from a list response. Command 4 is the games list; any other command is
+	/// Rebuilds the grid from a list response. The casino table list is the games list; any other command is
 	/// treated as tournaments.
 	/// </summary>
 	void onGridDataEvent(ResponseCommand resp)
@@ -366,7 +366,7 @@ public class gamesGrid : GameMonoBehaviour {
 		initGridGamesList();
 		// The response's own list object is kept and later replaced by sorting; it is not copied.
 		gridListGames = resp.gridGamesProperty;
-		gridListType = (resp.commandProperty == 4)? GRID_TYPE_GAMES : GRID_TYPE_TOURNY;
+		gridListType = (resp.commandProperty == ConstantUtils.CMD_TABLE_LIST_CASINO)? GRID_TYPE_GAMES : GRID_TYPE_TOURNY;
 
 		emptygridPanel();
 		showLoading(false,string.Empty);
@@ -497,7 +497,7 @@ public class gamesGrid : GameMonoBehaviour {
 		highlightGridButtonOption(false,tournamentBtn);
 
 		SendCommand sndCmd = new SendCommand();
-		sndCmd.commandProperty = 4;
+		sndCmd.commandProperty = ConstantUtils.CMD_TABLE_LIST_CASINO;
 		sndCmd.maskId = MASK_GAMES;
 		sndCmd.requestFullTblsProperty = true;
 		this._gameEvntMgr.SendClientCommand( sndCmd );		
@@ -511,7 +511,7 @@ public class gamesGrid : GameMonoBehaviour {
 		highlightGridButtonOption(true,tournamentBtn);
 		
 		SendCommand sndCmd = new SendCommand();
-		sndCmd.commandProperty = 17;
+		sndCmd.commandProperty = ConstantUtils.CMD_TABLE_LIST_PRIVATE;
 		sndCmd.maskId = MASK_TOURNY;
 		sndCmd.requestFullTblsProperty = true;
 		this._gameEvntMgr.SendClientCommand( sndCmd );

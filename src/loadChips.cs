@@ -123,8 +123,8 @@ public class loadChips : GameMonoBehaviour
 		// Only seats 0 to 2 are accepted; any other seat just closes the dialog.
 		if (seatPosistion >= 0 && seatPosistion <= 2)
 		{
-			// Table id -999 may send even with the slider at 0.
-			if (handsSlider.value > 0 || _gm.tableId == -999)
+			// The tutorial table may send even with the slider at 0.
+			if (handsSlider.value > 0 || _gm.tableId == Tables.TABLE_TUTORIAL_ID)
 			{
 				SendCommand cmd = null;
 				// A player already seated but broke tops up instead of joining again.
@@ -173,7 +173,7 @@ public class loadChips : GameMonoBehaviour
 
 			finalBalanceTxt.text = toCurrencyFormat(_accProfile.balance);
 
-			if (minBatch > 0 || _gm.tableId == -999)
+			if (minBatch > 0 || _gm.tableId == Tables.TABLE_TUTORIAL_ID)
 			{
 				okBtn.gameObject.SetActive(true);
 				noCreditsTxt.gameObject.SetActive(false);
@@ -195,7 +195,7 @@ public class loadChips : GameMonoBehaviour
 		_gm = gm;
 
 		Debug.Log ("loacChips show SEAT: " + seatPos.ToString());
-		if (_accProfile.logged || gm.tableId == -999)
+		if (_accProfile.logged || gm.tableId == Tables.TABLE_TUTORIAL_ID)
 		{
 			// The dialog opens only for watchers or broke players; everyone else gets it closed.
 			if(_gm.watcher || (_gm.MyPlayerInstance != null && _gm.MyPlayerInstance.isBroke))

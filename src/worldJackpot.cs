@@ -23,9 +23,8 @@ public class worldJackpot : GameMonoBehaviour {
 		GameEventManager.onMegajackpotResponseEvent+=megajackpotUpdate;
 		wjackpotCur = 0;
 		SendCommand megajackpotCommand = new SendCommand();
-		megajackpotCommand.commandProperty=207;
-		// Sends command 207 to request the current jackpot; the answer comes back through
-		// onMegajackpotResponseEvent.
+		megajackpotCommand.commandProperty=ConstantUtils.CMD_GET_CASINO_MEGAJACKPOT;
+		// Requests the current jackpot; the answer comes back through onMegajackpotResponseEvent.
 		_gameEvntMgr.SendClientCommand(megajackpotCommand);
 	}
 
