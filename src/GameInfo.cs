@@ -193,8 +193,8 @@ public class GameInfo : GameMonoBehaviour
 		handId = gmMdl.handIdStr;
 		jackpot = gmMdl.gameInfo.game_jackpot;
 
-		// gameDirection 1 is clockwise; any other value shows counterclockwise.
-		_gameDirection.sprite = (gmMdl.gameInfo.gameDirection == 1) ? _infoSprites [GAME_DIRECTION_CLOCKWISE] : _infoSprites [GAME_DIRECTION_COUNTERCLOCKWISE];
+		// Any direction other than clockwise shows counterclockwise.
+		_gameDirection.sprite = (gmMdl.gameInfo.gameDirection == GameInfoMdl.GAME_DIRECTION_CLOCKWISE) ? _infoSprites [GAME_DIRECTION_CLOCKWISE] : _infoSprites [GAME_DIRECTION_COUNTERCLOCKWISE];
 
 		// Any bonus card other than "A" shows the king icon.
 		_gameBonus.sprite = (gmMdl.gameInfo.bonusCard == "A") ? _infoSprites [GAME_BONUS_ACE] : _infoSprites [GAME_BONUS_KING];
@@ -227,12 +227,11 @@ public class GameInfo : GameMonoBehaviour
 		if (lmv != null) {
 			if (lmv.moveType == "pick") {
 				_gameSndMgr.PlayFx (GameSoundManager.FX_CARD_SLIDE);
-				// picked_from 0 is the deck, shown face down; 1 is the discard pile, shown face
-				// up.
-				if (lmv.picked_from == 0) {
+				// A card from the deck is shown face down; one from the discard pile face up.
+				if (lmv.picked_from == GameLastMoveMdl.PICK_DECK) {
 					_gameCard.transform.localPosition = DECK_CARD_POS;
 					_gameCard.setCard = "__";
-				} else if (lmv.picked_from == 1) {
+				} else if (lmv.picked_from == GameLastMoveMdl.PICK_DUMP) {
 					_gameCard.transform.localPosition = DUMP_CARD_POS;
 					_gameCard.setCard = lmv.picked_card;
 				}

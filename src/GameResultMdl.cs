@@ -86,7 +86,7 @@ public class GameResultMdl
         set
         {
             _winMethod = value;
-            winByTongits = (_winMethod == 3) ? true : false;
+            winByTongits = (_winMethod == WIN_TYPE_TONGITS) ? true : false;
         }
     }
 
@@ -100,10 +100,10 @@ public class GameResultMdl
             string retVal = string.Empty;
             switch (_winMethod)
             {
-                case 0: retVal = "WIN"; break;
-                case 1: retVal = "DRAW"; break;
-                case 2: retVal = "DECK RUN OUT"; break;
-                case 3: retVal = "TONGITS"; break;
+                case WIN_TYPE_DEFAULT: retVal = "WIN"; break;
+                case WIN_TYPE_DRAW: retVal = "DRAW"; break;
+                case WIN_TYPE_DECK_RUNS_OUT: retVal = "DECK RUN OUT"; break;
+                case WIN_TYPE_TONGITS: retVal = "TONGITS"; break;
             }
             return retVal;
         }

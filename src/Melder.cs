@@ -41,7 +41,7 @@ public class Melder : Singleton<Melder> {
             var suit = hnd.cards[0].suit;
             var cnt = hnd.cards.LongCount(x => x.suit == suit);
             if (cnt == hnd.cards.LongCount()) {
-                hnd.sortCards(1);
+                hnd.sortCards(TongitsHandMdl.SORT_ORDER_RANK);
                 int prevCardVal = -1;
                 straightFlush = true;
                 foreach (var item in hnd.cards) {
@@ -63,7 +63,7 @@ public class Melder : Singleton<Melder> {
         bool isSecretLaro = false;
         if (gm != null && gm.watcher != true && gm.MyPlayerInstance != null && gm.MyPlayerInstance.tongits_hand != null) {
             var tongits_hand = gm.MyPlayerInstance.tongits_hand.playerPlayHand != null ? gm.MyPlayerInstance.tongits_hand.playerPlayHand : null;
-            bool pickFromDeck = gm.lastMove != null && gm.lastMove.picked_from == 0 ? true : false;
+            bool pickFromDeck = gm.lastMove != null && gm.lastMove.picked_from == GameLastMoveMdl.PICK_DECK ? true : false;
 
             if (hnd != null && hnd.cards != null && hnd.cards.Count == 4 && this.isOneOfAKind(hnd) && tongits_hand != null && tongits_hand.cards != null && tongits_hand.cards.Count >= 4 && pickFromDeck) {
                 isSecretLaro = true;

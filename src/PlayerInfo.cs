@@ -80,7 +80,7 @@ public class PlayerInfo : GameMonoBehaviour {
 	public void init() {
 		if (!this.initialized) return;
 
-		timerCountdown = 35;
+		timerCountdown = Players.TIMER_START_COUNTDOWN;
 		timerTxt.text = string.Empty;
 		timerContainer.SetActive(false);
 		// statusBG is found by name as a sibling of brokeObj; showStatus needs it, so this lookup
@@ -121,12 +121,12 @@ public class PlayerInfo : GameMonoBehaviour {
         statusBG.SetActive(false);
 		
 		switch (type) {
-		case 1:
+		case STATUS_BROKE:
             brokeObj.SetActive(true);
             statusBG.SetActive(true);
 			break;
 		
-		case 2:
+		case STATUS_TIMEOUT:
             timeoutObj.SetActive(true);
             statusBG.SetActive(true);
 			break;
@@ -254,7 +254,7 @@ public class PlayerInfo : GameMonoBehaviour {
 		// A countdown still running from an earlier turn stops here.
 		StopCoroutine("onTick");
 		if (myturn) {
-			timerCountdown = 35;
+			timerCountdown = Players.TIMER_START_COUNTDOWN;
 			timerContainer.SetActive(true);
 
 			if (elapsedtime > 0) {

@@ -194,7 +194,7 @@ public class Tutorial : Singleton<Tutorial> {
                         data.gameInfo.deckInfo.dumped_card = "2D";
 
                         lmove.moveType = "pick";
-                        lmove.picked_from = 0;
+                        lmove.picked_from = GameLastMoveMdl.PICK_DECK;
                         lmove.picked_card = "7H";
 
                             GameNextMoveMdl _dump = this.getDefaultNextMoveMdl("dump");
@@ -210,7 +210,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         lmove.moveType = "dump";
                         lmove.position = 1;
-                        lmove.picked_from = 0;
+                        lmove.picked_from = GameLastMoveMdl.PICK_DECK;
                         lmove.dump_card = "8S";
 
 
@@ -229,7 +229,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         lmove.moveType = "pick";
                         lmove.position = this.tutTp;
-                        lmove.picked_from = 0;
+                        lmove.picked_from = GameLastMoveMdl.PICK_DECK;
                         lmove.dump_card = "2D";
 
                             GameNextMoveMdl _dump2 = this.getDefaultNextMoveMdl("dump");
@@ -246,7 +246,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         lmove.moveType = "pick";
                         lmove.position = 1;
-                        lmove.picked_from = 0;
+                        lmove.picked_from = GameLastMoveMdl.PICK_DECK;
                         lmove.dump_card = "9D";
 
                             GameNextMoveMdl _dump3 = this.getDefaultNextMoveMdl("dump");
@@ -264,7 +264,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         lmove.moveType = "pick";
                         lmove.position = this.tutTp;
-                        lmove.picked_from = 0;
+                        lmove.picked_from = GameLastMoveMdl.PICK_DECK;
                         lmove.dump_card = "5H";
 
 
@@ -291,7 +291,7 @@ public class Tutorial : Singleton<Tutorial> {
                         gr.TotalRake = 0;
                         gr.TotalWon = 0;
                         gr.winByTongits = false;
-                        gr.winMethod = 0;
+                        gr.winMethod = GameResultMdl.WIN_TYPE_DEFAULT;
                         gr.winnerAmount = 0;
                         gr.winnerName =  (Singleton<AccountProfile>.Instance.username != null) ?
  Singleton<AccountProfile>.Instance.username : defaultPlayername;
@@ -346,7 +346,7 @@ public class Tutorial : Singleton<Tutorial> {
 
         return new ResponseCommand(string.Empty) {
             commandProperty = 888,
-            customCommandRst = 1,
+            customCommandRst = ConstantUtils.CMDRST_OK,
             customCommand = (!newTable) ? (int)ResponseEvents.JOINED_TABLE : (int)ResponseEvents.QUEUE_TO_JOIN,
             customGameMdl = data
         };
@@ -388,7 +388,7 @@ public class Tutorial : Singleton<Tutorial> {
         data.gameInfo.ante = 0;
         data.gameInfo.rml = 0;
         data.gameInfo.mjp_fee = 0;
-        data.gameInfo.gameDirection = 1;
+        data.gameInfo.gameDirection = GameInfoMdl.GAME_DIRECTION_CLOCKWISE;
         data.jackpot = 0;
         data.gameInfo.game_jackpot = 0;
         data.gameInfo.bonusCard = "K";

@@ -493,7 +493,7 @@ public class actions : GameMonoBehaviour
 
 				// After picking from the dump, connecting to table sets is allowed only once the
 				// picked card has been used in some player's set.
-				if (_gm.lastMove!=null && _gm.lastMove.picked_from==1) {
+				if (_gm.lastMove!=null && _gm.lastMove.picked_from==GameLastMoveMdl.PICK_DUMP) {
 					nextValid = false;
 					if (handsList.Count>0) {
 						CardMdl c = new CardMdl();

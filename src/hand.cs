@@ -73,10 +73,10 @@ public class hand : GameMonoBehaviour
 		{
 			if (_hand != null && _hand.cards.Count > 0)
 			{
-				if (orderType == 1)
-					_hand.sortCards(1);
+				if (orderType == TongitsHandMdl.SORT_ORDER_RANK)
+					_hand.sortCards(TongitsHandMdl.SORT_ORDER_RANK);
 				else
-					_hand.sortCards(0);
+					_hand.sortCards(TongitsHandMdl.SORT_ORDER_SUIT);
 			}
 
 			float cardsStartPosX = 0f;

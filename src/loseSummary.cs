@@ -74,8 +74,8 @@ public class loseSummary : GameMonoBehaviour
 				summaryDict[index].gameObject.SetActive(true);
 				string detail = string.Empty;
 				int additionalFlag = 0;
-				// Rule value 2 gets the bonus card text and flag 1.
-				if (wr.ruleVal.Equals(2))
+				// The bonus card rule gets the bonus card text and flag 1.
+				if (wr.ruleVal.Equals(WinRuleMdl._RULE_BONUS_CARD))
 				{
 					detail = bonusCard;
 					additionalFlag = 1;

@@ -306,8 +306,8 @@ public class playerHandSet : GameMonoBehaviour {
                     List<string> _newCardIds = new List<string>();
                     List<string> _cardIds = new List<string>();
                     // The copy of the old cards is sorted before writing, so the order inside the
-                    // string follows sortCards(1), not the order in which cards were laid down.
-                    h.sortCards(1);
+                    // string follows the rank order, not the order in which cards were laid down.
+                    h.sortCards(TongitsHandMdl.SORT_ORDER_RANK);
                     foreach (CardMdl nc in h.cards) {
                         _newCardIds.Add(nc.cardId);
                     }

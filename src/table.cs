@@ -386,7 +386,7 @@ public class table : GameMonoBehaviour
                 break;
             case (int)TongitsDictionary.ActionType.FIGHT:
                 moveActGroup = TongitsDictionary.ActionGroup.SHOW;
-                moveTongitsAct = 25;
+                moveTongitsAct = (int)MoveType.MO_SHOW;
                 this.sendTableAnalytic(GameAnalytics.ACTION_TABLE_FIGHT, false);
                 break;
             case (int)TongitsDictionary.ActionType.FOLD:
@@ -587,7 +587,7 @@ public class table : GameMonoBehaviour
     {
         this.hideModal();
 
-        if (confirm == 1)
+        if (confirm == (int)GMTypes.yesno.YES)
         {
             this.onLeaveTable();
         }

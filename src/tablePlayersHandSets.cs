@@ -105,9 +105,9 @@ public class tablePlayersHandSets : GameMonoBehaviour
             // set.
             mockMdl.setCards(meldCards, 0);
 
-            // The 2 is always added on top of any special flag, so a plain new meld gets mask 2
-            // and a straight flush gets 66.
-            int mask = 2 + getMeldHandMask(mockMdl);
+            // The visible flag is always added on top of any special flag, so a plain new meld gets
+            // mask 2 and a straight flush gets 66.
+            int mask = TongitsHandMask.VISIBLE_MASK + getMeldHandMask(mockMdl);
             mockMdl.setCards(meldCards, mask);
 
             switch (position)
@@ -210,13 +210,13 @@ public class tablePlayersHandSets : GameMonoBehaviour
         int mask = 0;
         //check special melds
         if (Singleton<Melder>.Instance.isOneOfAKind(thndMdl))
-            mask += 32;
+            mask += TongitsHandMask.ONE_OF_A_KIND_MASK;
         else if (Singleton<Melder>.Instance.isMegaJackpot(startHnd, thndMdl))
-            mask += 512;
+            mask += TongitsHandMask.MEGAJACKPOT_MASK;
         else if (Singleton<Melder>.Instance.isEscalera(startHnd, thndMdl))
-            mask += 256;
+            mask += TongitsHandMask.ESCALERA_MASK;
         else if (Singleton<Melder>.Instance.isStraightFlush(thndMdl))
-            mask += 64;
+            mask += TongitsHandMask.STRAIGHT_FLUSH_MASK;
 
         return mask;
     }
