@@ -22,26 +22,25 @@ public class ElementSizeFitter : MonoBehaviour {
         public float _sizeY;
     }
 
-    public ElementSizeFitter.ElementSize GetNewElementSize() {
-        ElementSizeFitter.ElementSize elementSize = new ElementSizeFitter.ElementSize();
+    public ElementSize GetNewElementSize() {
+        ElementSize elementSize = new ElementSize();
         elementSize._sizeX = 0f;
         elementSize._sizeY = 0f;
-        RectTransform component = base.GetComponent<RectTransform>();
-        component.sizeDelta = new Vector2(0f, 0f);
+        RectTransform rectTransform = base.GetComponent<RectTransform>();
+        rectTransform.sizeDelta = new Vector2(0f, 0f);
         if (this._useVertical) {
-            elementSize._sizeY = component.rect.size.y / this._verDivideBy - this._vertInset;
+            elementSize._sizeY = rectTransform.rect.size.y / this._verDivideBy - this._vertInset;
         }
         if (this._useHorizontal) {
-            elementSize._sizeX = component.rect.size.x / this._horDivideBy - this._horInset;
+            elementSize._sizeX = rectTransform.rect.size.x / this._horDivideBy - this._horInset;
         }
         return elementSize;
     }
 
     public void Refresh() {
-        LayoutElement[] componentsInChildren = base.GetComponentsInChildren<LayoutElement>();
-        LayoutElement[] array = componentsInChildren;
-        for (int i = 0; i < array.Length; i++) {
-            LayoutElement layoutElement = array[i];
+        LayoutElement[] layoutElements = base.GetComponentsInChildren<LayoutElement>();
+        for (int i = 0; i < layoutElements.Length; i++) {
+            LayoutElement layoutElement = layoutElements[i];
             layoutElement.minWidth = this.GetNewElementSize()._sizeX;
             layoutElement.minHeight = this.GetNewElementSize()._sizeY;
         }

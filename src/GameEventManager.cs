@@ -205,7 +205,7 @@ public class GameEventManager : Singleton<GameEventManager>
 		//there are status which does not have csid
         if (oResponse.commandProperty != ConstantUtils.CMD_RECONNECT_FAILED)
         {
-		    SessionId = (oResponse.csidProperty != null && oResponse.csidProperty != null && oResponse.csidProperty != string.Empty) ? oResponse.csidProperty : string.Empty;
+		    SessionId = (oResponse.csidProperty != null && oResponse.csidProperty != string.Empty) ? oResponse.csidProperty : string.Empty;
         }
         
 		//bypass what needs to be bypassed

@@ -390,7 +390,6 @@ public class GameMdl : BasicGameMdl
 			tp >= 0 &&
 			players != null &&
 			players.ContainsKey( tp ) &&
-				myHand != null &&
 				myHand != null
 			)
 		{

@@ -62,7 +62,7 @@ public class Melder : Singleton<Melder> {
     public bool isSecret(GameMdl gm, TongitsHandMdl hnd) {
         bool isSecretLaro = false;
         if (gm != null && gm.watcher != true && gm.MyPlayerInstance != null && gm.MyPlayerInstance.tongits_hand != null) {
-            var tongits_hand = gm.MyPlayerInstance.tongits_hand.playerPlayHand != null ? gm.MyPlayerInstance.tongits_hand.playerPlayHand : null;
+            var tongits_hand = gm.MyPlayerInstance.tongits_hand.playerPlayHand;
             bool pickFromDeck = gm.lastMove != null && gm.lastMove.picked_from == GameLastMoveMdl.PICK_DECK ? true : false;
 
             if (hnd != null && hnd.cards != null && hnd.cards.Count == 4 && this.isOneOfAKind(hnd) && tongits_hand != null && tongits_hand.cards != null && tongits_hand.cards.Count >= 4 && pickFromDeck) {
@@ -115,8 +115,7 @@ public class Melder : Singleton<Melder> {
     }
 
     public bool canConnect(TongitsHandMdl hnd, TongitsHandsMdl hnds) {
-        List<string> handList = new List<string>();
-        handList = this.connectHandList(hnd, hnds);
+        List<string> handList = this.connectHandList(hnd, hnds);
         return (handList.Count > 0) ? true : false;
     }
 

@@ -17,7 +17,7 @@ public class ModalDialogManager : Singleton<ModalDialogManager> {
 		// content is reset by the ModalDialog call below before it is shown.
 		Transform tmpl = EZ_PoolManager.Spawn(modalObj);
 		
-		ModalDialog dialog = (ModalDialog)tmpl.GetComponent(typeof(ModalDialog));
+		ModalDialog dialog = tmpl.GetComponent<ModalDialog>();
 		dialog.Alert(title, msg, fn, modal);
 
 		tmpl.gameObject.SetActive(true);
@@ -38,7 +38,7 @@ public class ModalDialogManager : Singleton<ModalDialogManager> {
 				
 		Transform tmpl = EZ_PoolManager.Spawn(modalObj);
 
-		ModalDialog dialog = (ModalDialog)tmpl.GetComponent(typeof(ModalDialog));
+		ModalDialog dialog = tmpl.GetComponent<ModalDialog>();
 		dialog.Confirm(title, msg, fn, yesTxt, noTxt, modal);
 
 		tmpl.gameObject.SetActive(true);
@@ -54,7 +54,7 @@ public class ModalDialogManager : Singleton<ModalDialogManager> {
 
 		Transform tmpl = EZ_PoolManager.Spawn(modalObj);
 
-		ModalDialog dialog = (ModalDialog)tmpl.GetComponent(typeof(ModalDialog));
+		ModalDialog dialog = tmpl.GetComponent<ModalDialog>();
 		dialog.Info(title, msg, modal, delay);
 
 		tmpl.gameObject.SetActive(true);

@@ -33,12 +33,12 @@ public class PodiumPlayer : GameMonoBehaviour
         {
             playerName.text = topPlayer.playerName;
             playerScore.text = topPlayer.value;
-            var bool1 = topPlayer.avatarId > 0;
+            var hasAvatar = topPlayer.avatarId > 0;
             // The literal text "null" counts as no URL, as well as null and empty.
-            var bool2 = (topPlayer.profilePicUrl != null && topPlayer.profilePicUrl != string.Empty && topPlayer.profilePicUrl != "null") ? true : false;
-            var _show = (bool1 || bool2) ? true : false;
+            var hasPicture = (topPlayer.profilePicUrl != null && topPlayer.profilePicUrl != string.Empty && topPlayer.profilePicUrl != "null") ? true : false;
+            var show = (hasAvatar || hasPicture) ? true : false;
 
-            container.SetActive(_show);
+            container.SetActive(show);
 
             // A profile picture URL takes priority over the built-in avatar.
             if (topPlayer.profilePicUrl != null && topPlayer.profilePicUrl != string.Empty && topPlayer.profilePicUrl != "null")

@@ -16,7 +16,6 @@ public class TSDeck
 	}
 	
 	public void reset(){
-		_DeckList = new List<CardMdl>();
 		_DeckList = newDeck ();
 		_DumpedList = new List<CardMdl> ();
 		_DumpedCard = null;

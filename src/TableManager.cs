@@ -179,7 +179,6 @@ public class TableManager: Singleton<TableManager> {
 					// the head of the queue while its coroutine runs, which blocks the responses
 					// behind it.
 					if (!tblResp._yield) {
-						tblResp = this._gamesDict[tableId][0];
 						this._gamesDict[tableId].RemoveAt(0);
 						this.SendTableResponse(tblResp);
 						

@@ -146,9 +146,8 @@ public class TongitsHandsMdl
     	{
     		List<TongitsHandMdl> otherHnds = hands.FindAll(x => x.isVisible == true)
     												.FindAll(x => x.isStraightFlush == true);
-    		List<TongitsHandMdl> straightFlushes = otherHnds.ToList<TongitsHandMdl>();
-    		if (straightFlushes.Count > 0) 
-                return straightFlushes;
+    		if (otherHnds.Count > 0) 
+                return otherHnds;
             else 
                 return null;
     	}
@@ -160,9 +159,8 @@ public class TongitsHandsMdl
     	{
     		List<TongitsHandMdl> otherHnds = hands.FindAll(x => x.isVisible != true)
     												.FindAll(x => x.isStraightFlush == true);
-    		List<TongitsHandMdl> straightFlushes = otherHnds.ToList<TongitsHandMdl>();
-    		if (straightFlushes.Count > 0) 
-                return straightFlushes;
+    		if (otherHnds.Count > 0) 
+                return otherHnds;
             else 
                 return null;
     	}

@@ -35,7 +35,7 @@ public class Tutorial : Singleton<Tutorial> {
 
     public void init() {
         this._hintStepList = new List<string>();
-        Singleton<AccountProfile>.Instance.username = (!(Singleton<AccountProfile>.Instance.username != null) || !(Singleton<AccountProfile>.Instance.username != string.Empty)) ? defaultPlayername : Singleton<AccountProfile>.Instance.username;
+        Singleton<AccountProfile>.Instance.username = (Singleton<AccountProfile>.Instance.username == null || Singleton<AccountProfile>.Instance.username == string.Empty) ? defaultPlayername : Singleton<AccountProfile>.Instance.username;
 
         this.curStep = 0;
         this._responseList = new List<ResponseCommand>();

@@ -124,10 +124,10 @@ public class gamesGrid : GameMonoBehaviour {
 	/// and this throws.
 	/// </summary>
 	private void initGridHeaderBtns(){
-		hdrGmAnteBtn = gamesHdr.transform.Find("anteBtn").GetComponent<Button>() as Button;
-		hdrGmArenaBtn = gamesHdr.transform.Find("arenaBtn").GetComponent<Button>() as Button;
-		hdrGmPlayersBtn = gamesHdr.transform.Find("playersBtn").GetComponent<Button>() as Button;
-		hdrGmMinJoinBtn = gamesHdr.transform.Find("minJoinBtn").GetComponent<Button>() as Button;
+		hdrGmAnteBtn = gamesHdr.transform.Find("anteBtn").GetComponent<Button>();
+		hdrGmArenaBtn = gamesHdr.transform.Find("arenaBtn").GetComponent<Button>();
+		hdrGmPlayersBtn = gamesHdr.transform.Find("playersBtn").GetComponent<Button>();
+		hdrGmMinJoinBtn = gamesHdr.transform.Find("minJoinBtn").GetComponent<Button>();
 		
 		hdrGmAnteBtn.onClick.AddListener (() => {
 			sortGridRows(HEADER_GAME_ANTE_SELECTED);
@@ -142,9 +142,9 @@ public class gamesGrid : GameMonoBehaviour {
 			sortGridRows(HEADER_GAME_MINJOIN_SELECTED);
 		});
 
-		hdrTnyTournamenBtn = tournamentHdr.transform.Find("tournamentBtn").GetComponent<Button>() as Button;
-		hdrTnyScheduleBtn = tournamentHdr.transform.Find("scheduleBtn").GetComponent<Button>() as Button;
-		hdrTnyPlayersBtn = tournamentHdr.transform.Find("playersBtn").GetComponent<Button>() as Button;
+		hdrTnyTournamenBtn = tournamentHdr.transform.Find("tournamentBtn").GetComponent<Button>();
+		hdrTnyScheduleBtn = tournamentHdr.transform.Find("scheduleBtn").GetComponent<Button>();
+		hdrTnyPlayersBtn = tournamentHdr.transform.Find("playersBtn").GetComponent<Button>();
 		
 		hdrTnyTournamenBtn.onClick.AddListener (() => {
 			sortGridRows(HEADER_TOURNY_TOURNAMENT_SELECTED);
@@ -328,7 +328,7 @@ public class gamesGrid : GameMonoBehaviour {
 		gridRowsDict = new Dictionary<int, Transform>();
 		
 		//clear grid List
-		if(gridListGames!=null && gridListGames!=null){
+		if(gridListGames!=null){
 			int gridListSize = gridListGames.Count;
 			if(gridListSize>0){
 				gridListGames.RemoveRange(0,gridListSize);

@@ -84,7 +84,7 @@ public class hallOfFameGrid : GameMonoBehaviour {
 		gridRowsDict=new Dictionary<int, Transform>();
 
 
-		if (gridListTopPlayer!=null && gridListTopPlayer!=null) {
+		if (gridListTopPlayer!=null) {
 			int cnt=gridListTopPlayer.Count;
 			
 			if (cnt>0) {

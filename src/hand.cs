@@ -83,8 +83,7 @@ public class hand : GameMonoBehaviour
 			// When the deal animation is due, cards start 200 below and are tweened up to y 0
 			// further down.
 			float cardsStartPosY = !handStart ? 0f :-200f;
-			float stackOffsetX = 55f;
-			stackOffsetX = 60f;
+			float stackOffsetX = 60f;
 
 			if (isPlayingHand)
 			{
@@ -105,7 +104,7 @@ public class hand : GameMonoBehaviour
 				if(!isPlayingHand)
 				{
 					// Small cards get no position; the panel's layout group places them.
-					Transform tr = EZ_PoolManager.Spawn(_cardSmall, Vector3.zero, Quaternion.identity) as Transform;
+					Transform tr = EZ_PoolManager.Spawn(_cardSmall, Vector3.zero, Quaternion.identity);
 					Card cardComponent = tr.GetComponent<Card>();
 					cardComponent.setCard = cardObj.cardId;
 					tr.localScale = new Vector3(0.6f, 0.6f, 0f);
@@ -122,7 +121,7 @@ public class hand : GameMonoBehaviour
 				}
 				else
 				{
-					Transform tr = EZ_PoolManager.Spawn(_card, Vector3.zero, Quaternion.identity) as Transform;
+					Transform tr = EZ_PoolManager.Spawn(_card, Vector3.zero, Quaternion.identity);
 					Card cardComponent = tr.GetComponent<Card>();
 					cardComponent.setCard = cardObj.cardId;
 					tr.localScale = new Vector3(0.6f, 0.6f, 0f);

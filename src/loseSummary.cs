@@ -99,7 +99,7 @@ public class loseSummary : GameMonoBehaviour
 		}
 		else
 		{
-			ttlPivot = Math.Ceiling((double)ws.ttl_lose_amt / (double)ttlLoseLimit);
+			ttlPivot = Math.Ceiling(ws.ttl_lose_amt / ttlLoseLimit);
 			finalTtl = ws.ttl_lose_amt;
 			ttlLoseTxt.text = "-" + toCurrencyFormat(finalTtl);
 		}
@@ -146,7 +146,7 @@ public class loseSummary : GameMonoBehaviour
 		{
 			foreach (CardMdl cardObj in _hand.cards)
 			{
-				Transform tr = EZ_PoolManager.Spawn(_cardSmall, Vector3.zero, Quaternion.identity) as Transform;
+				Transform tr = EZ_PoolManager.Spawn(_cardSmall, Vector3.zero, Quaternion.identity);
 				Card cardComponent = tr.GetComponent<Card>();
 				cardComponent.setCard = cardObj.cardId;
 				tr.localScale = new Vector3(0.6f, 0.6f, 0f);

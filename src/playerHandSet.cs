@@ -319,7 +319,7 @@ public class playerHandSet : GameMonoBehaviour {
                     }
                     // An entry is only emitted when cards were actually connected.
                     if (_cardIds.Count > 0) {
-                        hnd += ":"+string.Join("'", _cardIds.ToArray()); ;
+                        hnd += ":"+string.Join("'", _cardIds.ToArray());
                         _connects.Add(hnd);
                     }
 

@@ -45,7 +45,7 @@ public class profile : GameMonoBehaviour {
 		// point, never from an already shifted one.
 		usernameTxtPosition=new Vector3(usernameTxt.transform.position.x,usernameTxt.transform.position.y,usernameTxt.transform.position.z);
 		
-		if(_accProfile!=null && _accProfile!= null){
+		if(_accProfile!=null){
 			profilePicUpdateEvent();
 
 			if(_accProfile.avatar>0){
