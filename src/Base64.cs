@@ -24,41 +24,41 @@ internal class Base64 {
 
     public static string encode(byte[] src, int start, int length) {
         byte[] dst = new byte[(length + 2) / 3 * 4 + length / 72];
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = 0;
-        int num5 = 0;
+        int current = 0;
+        int outPos = 0;
+        int groupPos = 0;
+        int previous = 0;
+        int lineLength = 0;
         for (int i = length + start; i-- > start; ) {
-            num = (int)src [start++];
-            switch (++num3) {
+            current = src [start++];
+            switch (++groupPos) {
                 case 1:
-                    dst [num2++] = Base64.encodeData [(int)((num >> 2 & 63))];
+                    dst [outPos++] = Base64.encodeData [current >> 2 & 63];
                     break;
                 case 2:
-                    dst [num2++] = Base64.encodeData [(int)((num4 << 4 & 48) | (num >> 4 & 15))];
+                    dst [outPos++] = Base64.encodeData [(previous << 4 & 48) | (current >> 4 & 15)];
                     break;
                 case 3:
-                    dst [num2++] = Base64.encodeData [(int)((num4 << 2 & 60) | (num >> 6 & 3))];
-                    dst [num2++] = Base64.encodeData [(int)(num & 63)];
-                    num3 = 0;
+                    dst [outPos++] = Base64.encodeData [(previous << 2 & 60) | (current >> 6 & 3)];
+                    dst [outPos++] = Base64.encodeData [current & 63];
+                    groupPos = 0;
                     break;
             }
-            num4 = num;
-            if (++num5 >= 72) {
-                dst [num2++] = 10;
-                num5 = 0;
+            previous = current;
+            if (++lineLength >= 72) {
+                dst [outPos++] = 10;
+                lineLength = 0;
             }
         }
-        switch (num3) {
+        switch (groupPos) {
             case 1:
-                dst [num2++] = Base64.encodeData [(int)(num4 << 4 & 48)];
-                dst [num2++] = 61;
-                dst [num2++] = 61;
+                dst [outPos++] = Base64.encodeData [previous << 4 & 48];
+                dst [outPos++] = 61;
+                dst [outPos++] = 61;
                 break;
             case 2:
-                dst [num2++] = Base64.encodeData [(int)(num4 << 2 & 60)];
-                dst [num2++] = 61;
+                dst [outPos++] = Base64.encodeData [previous << 2 & 60];
+                dst [outPos++] = 61;
                 break;
         }
         return Encoding.UTF8.GetString(dst);
@@ -67,41 +67,41 @@ internal class Base64 {
     public static byte[] decode(string s) {
         // encode breaks its output into lines; the breaks carry no data.
         s = s.Replace("\n", string.Empty);
-        int num = 0;
+        int padding = 0;
         if (s.EndsWith("=")) {
-            num++;
+            padding++;
         }
         if (s.EndsWith("==")) {
-            num++;
+            padding++;
         }
-        int num2 = (s.Length + 3) / 4 * 3 - num;
-        byte[] array = new byte[num2];
-        int num3 = 0;
+        int length = (s.Length + 3) / 4 * 3 - padding;
+        byte[] dst = new byte[length];
+        int outPos = 0;
         try {
             for (int i = 0; i < s.Length; i++) {
-                int num4 = Base64.charSet.IndexOf(s [i]);
-                if (num4 == -1) {
+                int value = Base64.charSet.IndexOf(s [i]);
+                if (value == -1) {
                     break;
                 }
                 switch (i % 4) {
                     case 0:
-                        array [num3] = (byte)(num4 << 2);
+                        dst [outPos] = (byte)(value << 2);
                         break;
                     case 1:
-                        array [num3++] |= (byte)(num4 >> 4 & 3);
-                        array [num3] = (byte)(num4 << 4);
+                        dst [outPos++] |= (byte)(value >> 4 & 3);
+                        dst [outPos] = (byte)(value << 4);
                         break;
                     case 2:
-                        array [num3++] |= (byte)(num4 >> 2 & 15);
-                        array [num3] = (byte)(num4 << 6);
+                        dst [outPos++] |= (byte)(value >> 2 & 15);
+                        dst [outPos] = (byte)(value << 6);
                         break;
                     case 3:
-                        array [num3++] |= (byte)(num4 & 63);
+                        dst [outPos++] |= (byte)(value & 63);
                         break;
                 }
             }
         } catch (Exception) {
         }
-        return array;
+        return dst;
     }
 }
