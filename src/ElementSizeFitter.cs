@@ -26,7 +26,7 @@ public class ElementSizeFitter : MonoBehaviour {
         ElementSize elementSize = new ElementSize();
         elementSize._sizeX = 0f;
         elementSize._sizeY = 0f;
-        RectTransform rectTransform = base.GetComponent<RectTransform>();
+        RectTransform rectTransform = GetComponent<RectTransform>();
         rectTransform.sizeDelta = new Vector2(0f, 0f);
         if (this._useVertical) {
             elementSize._sizeY = rectTransform.rect.size.y / this._verDivideBy - this._vertInset;
@@ -38,7 +38,7 @@ public class ElementSizeFitter : MonoBehaviour {
     }
 
     public void Refresh() {
-        LayoutElement[] layoutElements = base.GetComponentsInChildren<LayoutElement>();
+        LayoutElement[] layoutElements = GetComponentsInChildren<LayoutElement>();
         for (int i = 0; i < layoutElements.Length; i++) {
             LayoutElement layoutElement = layoutElements[i];
             layoutElement.minWidth = this.GetNewElementSize()._sizeX;

@@ -72,7 +72,7 @@ public class Login : GameMonoBehaviour
 	
     void Start ()
     {
-        RectTransform rt = base.gameObject.GetComponent<RectTransform>();
+        RectTransform rt = gameObject.GetComponent<RectTransform>();
         rt.localScale = new Vector3(1.125f, 1.125f, 1f);
         rt.localPosition = new Vector3(0f, 60f, 0f);
         usernameInput.text = string.Empty;

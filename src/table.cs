@@ -58,25 +58,25 @@ public class table : GameMonoBehaviour
     {
         base.Awake();
 
-        this.gameInfoScript = base.gameObject.GetComponent<GameInfo>();
-        this.joinTableScript = base.gameObject.GetComponent<JoinTable>();
-        this.playersScript = base.gameObject.GetComponent<Players>();
-        this.potControllerScript = base.gameObject.GetComponent<PotController>();
-        this.actionsScript = base.gameObject.GetComponent<actions>();
-        this.strategyAreaScript = base.gameObject.GetComponent<strategyArea>();
-        this.loadChipsScript = base.gameObject.GetComponent<loadChips>();
-        this.playerAnteScript = base.gameObject.GetComponent<playerAnteBets>();
-        this.playersMeldsScript = base.gameObject.GetComponent<tablePlayersHandSets>();
-        this.hitterScript = base.gameObject.GetComponent<hitter>();
+        this.gameInfoScript = gameObject.GetComponent<GameInfo>();
+        this.joinTableScript = gameObject.GetComponent<JoinTable>();
+        this.playersScript = gameObject.GetComponent<Players>();
+        this.potControllerScript = gameObject.GetComponent<PotController>();
+        this.actionsScript = gameObject.GetComponent<actions>();
+        this.strategyAreaScript = gameObject.GetComponent<strategyArea>();
+        this.loadChipsScript = gameObject.GetComponent<loadChips>();
+        this.playerAnteScript = gameObject.GetComponent<playerAnteBets>();
+        this.playersMeldsScript = gameObject.GetComponent<tablePlayersHandSets>();
+        this.hitterScript = gameObject.GetComponent<hitter>();
 
-        this.playersVsScript = base.gameObject.GetComponent<playersVs>();
+        this.playersVsScript = gameObject.GetComponent<playersVs>();
 
-        this.gmRstScript = base.gameObject.GetComponent<GameResultSummary>();
-        this.avatarCompanionScript = base.gameObject.GetComponent<avatarCompanionHelp>();
+        this.gmRstScript = gameObject.GetComponent<GameResultSummary>();
+        this.avatarCompanionScript = gameObject.GetComponent<avatarCompanionHelp>();
 
-        this.chatScript = base.gameObject.GetComponent<chat>();
+        this.chatScript = gameObject.GetComponent<chat>();
 
-        this.tutorial = base.gameObject.GetComponent<TableTutorial>();
+        this.tutorial = gameObject.GetComponent<TableTutorial>();
 
         this.initTable();
     }
