@@ -159,14 +159,14 @@ public class IAPManager : Singleton<IAPManager>
         Debug.Log("**json.ToString(): " + json.ToString());
         byte[] data = null;
         data = System.Text.Encoding.UTF8.GetBytes(json.ToString());
-        string _32Receipt = Convert.ToBase64String(data);
+        string base64Receipt = Convert.ToBase64String(data);
 
         // Saved before the service call so the receipt survives a crash or lost reply; the
         // server's answer later removes it by key. The key is null if saving failed.
-        string key = SaveToPreferences(_32Receipt);
+        string key = SaveToPreferences(base64Receipt);
 
         //Service to validate purchase
-        Singleton<ServiceManager>.Instance.ValidatePurchase(_32Receipt, key);
+        Singleton<ServiceManager>.Instance.ValidatePurchase(base64Receipt, key);
     }
 
     public static IAPListHolder GetPendingPurchases()

@@ -145,18 +145,18 @@ public class Tutorial : Singleton<Tutorial> {
 
                 data.tp = this.tutTp;
 
-                GamePlayerMdl _plyr10 = this.getPlayerData(this.tutTp, true);
+                GamePlayerMdl _myPlyr = this.getPlayerData(this.tutTp, true);
 
                 TongitsHandsMdl hm = getDefaultHandMdl();
                 TongitsHandsMdl hm0 = getDefaultHandMdl();
                 TongitsHandsMdl hm1 = getDefaultHandMdl();
 
-                _plyr10.setTongitsHand(hm);
+                _myPlyr.setTongitsHand(hm);
 
                 _plyr0.setTongitsHand(hm0);
                 _plyr1.setTongitsHand(hm1);
 
-                GamePlayerProfileMdl _prf10 = this.getPlayerProfile(_plyr10.position);
+                GamePlayerProfileMdl _myPrf = this.getPlayerProfile(_myPlyr.position);
 
                 
                 GameLastMoveMdl lmove = new GameLastMoveMdl();
@@ -184,7 +184,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         data.anteOver = true;
 
-                        _plyr10.tongits_hand.processData("16-4C'QC'JC'9S'2S'KC'AS'9H'KD'3H'5H'TS");
+                        _myPlyr.tongits_hand.processData("16-4C'QC'JC'9S'2S'KC'AS'9H'KD'3H'5H'TS");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
 
@@ -200,7 +200,7 @@ public class Tutorial : Singleton<Tutorial> {
                             GameNextMoveMdl _dump = this.getDefaultNextMoveMdl("dump");
                             data.nextMoves.Add(_dump.moveType, _dump);
 
-                        _plyr10.tongits_hand.processData("16-4C'QC'JC'9S'2S'KC'AS'9H'KD'3H'5H'TS'7H");
+                        _myPlyr.tongits_hand.processData("16-4C'QC'JC'9S'2S'KC'AS'9H'KD'3H'5H'TS'7H");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
 
@@ -218,7 +218,7 @@ public class Tutorial : Singleton<Tutorial> {
                             data.nextMoves.Add(_pick1.moveType, _pick1);
 
 
-                        _plyr10.tongits_hand.processData("16-4C'9S'2S'AS'9H'3H'5H'TS'7H:66-JC'QC'KC");
+                        _myPlyr.tongits_hand.processData("16-4C'9S'2S'AS'9H'3H'5H'TS'7H:66-JC'QC'KC");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
 
@@ -235,7 +235,7 @@ public class Tutorial : Singleton<Tutorial> {
                             GameNextMoveMdl _dump2 = this.getDefaultNextMoveMdl("dump");
                             data.nextMoves.Add(_dump2.moveType, _dump2);
 
-                        _plyr10.tongits_hand.processData("16-4C'9S'2S'AS'9H'3H'5H'TS'7H'8S:66-JC'QC'KC");
+                        _myPlyr.tongits_hand.processData("16-4C'9S'2S'AS'9H'3H'5H'TS'7H'8S:66-JC'QC'KC");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
 
@@ -253,7 +253,7 @@ public class Tutorial : Singleton<Tutorial> {
                             data.nextMoves.Add(_dump3.moveType, _dump3);
 
 
-                        _plyr10.tongits_hand.processData("16-4C'2S'AS'3H'5H'7H:66-JC'QC'KC:66-8S'9S'TS");
+                        _myPlyr.tongits_hand.processData("16-4C'2S'AS'3H'5H'7H:66-JC'QC'KC:66-8S'9S'TS");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__:66-8H'9H'TH");
 
@@ -269,10 +269,10 @@ public class Tutorial : Singleton<Tutorial> {
 
 
 
-                            GameNextMoveMdl _dump4 = this.getDefaultNextMoveMdl("show");
-                            data.nextMoves.Add(_dump4.moveType, _dump4);
+                            GameNextMoveMdl _show = this.getDefaultNextMoveMdl("show");
+                            data.nextMoves.Add(_show.moveType, _show);
 
-                        _plyr10.tongits_hand.processData("16-4C'2S'AS'3H:66-JC'QC'KC:66-8S'9S'TS");
+                        _myPlyr.tongits_hand.processData("16-4C'2S'AS'3H:66-JC'QC'KC:66-8S'9S'TS");
                         _plyr0.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__'__'__'__");
                         _plyr1.tongits_hand.processData("16-__'__'__'__'__'__'__'__'__'__:66-7H'8H'9H'TH");
 
@@ -282,8 +282,8 @@ public class Tutorial : Singleton<Tutorial> {
                         lmove.position = this.tutTp;
 
 
-                            GameNextMoveMdl _dump5 = this.getDefaultNextMoveMdl("wait");
-                            data.nextMoves.Add(_dump5.moveType, _dump5);
+                            GameNextMoveMdl _wait = this.getDefaultNextMoveMdl("wait");
+                            data.nextMoves.Add(_wait.moveType, _wait);
 
                         GameResultMdl gr = new GameResultMdl();
                         gr.declared = true;
@@ -312,7 +312,7 @@ public class Tutorial : Singleton<Tutorial> {
 
                         data.gameResult = gr;
 
-                        _plyr10.tongits_hand.processData("16-4C'2S'AS'3H:66-JC'QC'KC:66-8S'9S'TS");
+                        _myPlyr.tongits_hand.processData("16-4C'2S'AS'3H:66-JC'QC'KC:66-8S'9S'TS");
                         _plyr0.tongits_hand.processData("16-3D'4D'6H'JH'QC'9C'AH'2H'7S'JS'KS'4S'5C");
                         _plyr1.tongits_hand.processData("16-2D'AD'6S'7C'8D'8C'TC'QS'5H'KH:66-7H'8H'9H'TH");
 
@@ -326,8 +326,8 @@ public class Tutorial : Singleton<Tutorial> {
                 data.lastMove = lmove;
 
 
-                data.players.Add(_plyr10.position, _plyr10);
-                data.playersProfile.Add(_prf10.position, _prf10);
+                data.players.Add(_myPlyr.position, _myPlyr);
+                data.playersProfile.Add(_myPrf.position, _myPrf);
                 data.tableStatusPlaying = true;
 
 
@@ -399,9 +399,9 @@ public class Tutorial : Singleton<Tutorial> {
     private void SendAdminMessage(string msg) {
         if (msg != null && msg != string.Empty)
         {
-            GamePlayerMdl _plyr10 = this.getPlayerData(this.tutTp, true);
+            GamePlayerMdl _myPlyr = this.getPlayerData(this.tutTp, true);
             GameMessage gm = new GameMessage();
-            gm.player = _plyr10.playerName;
+            gm.player = _myPlyr.playerName;
             gm.type = "broadcast";
             gm.id = -999;
             gm.message = msg;

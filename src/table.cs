@@ -213,19 +213,19 @@ public class table : GameMonoBehaviour
             {
                 //Close game
                 Debug.Log("Send tongits");
-                SendCommand sc3 = new SendCommand();
-                sc3.commandProperty = 07;
-                sc3.tableId = _gm.tableId;
-                sc3.tableGrid = _gm.handId;
-                sc3.movePos = _gm.tp;
+                SendCommand sc = new SendCommand();
+                sc.commandProperty = 07;
+                sc.tableId = _gm.tableId;
+                sc.tableGrid = _gm.handId;
+                sc.movePos = _gm.tp;
                 // The CLOSE move takes its amount from the DUMP entry of the next moves, which
                 // must exist here or the lookup throws.
-                sc3.moveAmt = this._gm.nextMoves[TongitsDictionary.ActionGroup.DUMP].amount;
-                sc3.moveId = (int)TongitsDictionary.ActionType.CLOSE;
+                sc.moveAmt = this._gm.nextMoves[TongitsDictionary.ActionGroup.DUMP].amount;
+                sc.moveId = (int)TongitsDictionary.ActionType.CLOSE;
                 // Details are built as a MELD move: "__|" followed by the hand and meld data.
-                sc3.moveDetails = this.getMoveActionDetails((int)TongitsDictionary.ActionType.MELD);
+                sc.moveDetails = this.getMoveActionDetails((int)TongitsDictionary.ActionType.MELD);
 
-                _gameEvntMgr.SendClientCommand(sc3);
+                _gameEvntMgr.SendClientCommand(sc);
             }
         }
     }
@@ -812,9 +812,9 @@ public class table : GameMonoBehaviour
             {
                 // Requests a fresh balance before telling the player they cannot afford the seat.
                 case (int)ClientRespCodes.INSUFICIENT_BALANCE:
-                    SendCommand sc2 = new SendCommand();
-                    sc2.commandProperty = (int)ServerCommands.GS_REQ_BALANCE;
-                    _gameEvntMgr.SendClientCommand(sc2);
+                    SendCommand sc = new SendCommand();
+                    sc.commandProperty = (int)ServerCommands.GS_REQ_BALANCE;
+                    _gameEvntMgr.SendClientCommand(sc);
                     this.showModalInfo("Join Battle", "Looks like you don't have enough credits to join this battle as you requested... (╥_╥)", true);
                     break;
             }
