@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using EZ_Pooling;
 
 /// <summary>
 /// Base for scene behaviours; Awake fetches and initialises every shared singleton so subclasses
@@ -66,6 +68,19 @@ public class GameMonoBehaviour : MonoBehaviour, IGameMonoBehaviour
         // "1,234.50" in English cultures.
         string retVal = string.Format("{0:N2}",val);
         return retVal;
+    }
+
+    /// <summary>
+    /// Returns every child of parent to its pool, detached first so parent holds only what is shown
+    /// next.
+    /// </summary>
+    protected void despawnChildren(Transform parent)
+    {
+        foreach (Transform child in parent.Cast<Transform>().ToList())
+        {
+            child.SetParent(null);
+            EZ_PoolManager.Despawn(child);
+        }
     }
 
     /// <summary>

@@ -336,11 +336,7 @@ public class GameResultSummary : GameMonoBehaviour
 
 	public void resetHandPanel ()
 	{
-		// Cards go back to their pool, detached first so the panel holds only the cards shown.
-		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList()) {
-			child.SetParent (null);
-			EZ_PoolManager.Despawn (child);
-		}
+		despawnChildren (handPanel.transform);
 	}
 
 	public void hide ()

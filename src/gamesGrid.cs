@@ -302,12 +302,7 @@ public class gamesGrid : GameMonoBehaviour {
 	
 	private void emptygridPanel(){
 		if(gridPanel != null){
-			// Rows go back to the EZ Pooling pool they were spawned from, detached first so the
-			// layout counts only the rows shown.
-			foreach (Transform child in gridPanel.transform.Cast<Transform>().ToList()) {
-				child.SetParent(null);
-				EZ_Pooling.EZ_PoolManager.Despawn(child);
-			}		
+			despawnChildren(gridPanel.transform);
 		}
 	}
 	
@@ -354,8 +349,8 @@ public class gamesGrid : GameMonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Rebuilds the grid from a list response. The casino table list is the games list; any other command is
-	/// treated as tournaments.
+	/// Rebuilds the grid from a list response. The casino table list is the games list; any other
+	/// command is treated as tournaments.
 	/// </summary>
 	void onGridDataEvent(ResponseCommand resp)
 	{		

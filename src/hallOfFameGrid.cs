@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -50,11 +49,7 @@ public class hallOfFameGrid : GameMonoBehaviour {
 
 	private void emptygridPanel(){
 		if (gridPanel!=null) {
-			// Rows go back to their pool, detached first so the layout counts only the rows shown.
-			foreach(Transform item in gridPanel.transform.Cast<Transform>().ToList()) {		
-				item.SetParent(null);
-				EZ_Pooling.EZ_PoolManager.Despawn(item);
-			}
+			despawnChildren(gridPanel.transform);
 		}
 	}
 	

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Linq;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using EZ_Pooling;
@@ -200,12 +199,7 @@ public class hand : GameMonoBehaviour
 
 	private void emptygridPanel()
 	{
-		// Cards go back to their pool, detached first so the panel holds only the cards shown.
-		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList())
-		{
-			child.SetParent(null);
-			EZ_PoolManager.Despawn(child);
-		}
+		despawnChildren(handPanel.transform);
 	}
 
 	/// <summary>

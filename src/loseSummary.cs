@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Linq;
 using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -157,12 +156,7 @@ public class loseSummary : GameMonoBehaviour
 
 	private void emptyHandCards()
 	{
-		// Cards go back to their pool, detached first so the panel holds only the cards shown.
-		foreach (Transform child in handPanel.transform.Cast<Transform>().ToList())
-		{
-			child.SetParent(null);
-			EZ_PoolManager.Despawn(child);
-		}
+		despawnChildren(handPanel.transform);
 	}
 
 	private void setSummaryDetailInfo(int id, double amt = 0, string detail = "")

@@ -158,13 +158,12 @@ public class playerHandSet : GameMonoBehaviour {
     }
 
     private void emptyHandsPanel() {
-            foreach (Transform child in meldsPanel.transform.Cast<Transform>().ToList()) {
+            foreach (Transform child in meldsPanel.transform) {
                 // The click callback is cleared first so a pooled card group cannot raise clicks
                 // into this set.
                 child.gameObject.GetComponent<hand>().onHandClickEvent = null;
-                child.SetParent(null);
-                EZ_PoolManager.Despawn(child);
             }
+            despawnChildren(meldsPanel.transform);
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Linq;
 using UnityEngine.UI;
 using EZ_Pooling;
 
@@ -17,11 +16,7 @@ public class strategyArea : GameMonoBehaviour {
 
     public void emptyStrategyArea(){
         if(strategyGrid.transform.childCount>0){
-            // Groups go back to their pool, detached first so the layout counts only the groups shown.
-            foreach(Transform child in strategyGrid.transform.Cast<Transform>().ToList()){
-                child.SetParent(null);
-                EZ_PoolManager.Despawn(child);
-            }
+            despawnChildren(strategyGrid.transform);
         }
     }
     
